@@ -1,0 +1,5 @@
+public static class AstarTestScene
+{
+    public static void Build() { UnityEngine.Debug.Log("[scene] not built yet"); }
+    public static void Assets() { }
+}

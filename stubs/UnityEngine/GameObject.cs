@@ -1,0 +1,94 @@
+// Stand-in for the engine's GameObject: components, active state, Find and SendMessage.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool activeSelfField = true;
+        internal bool isAsset;
+        public string tag = "Untagged";
+        public int layer;
+        public Transform transform { get; }
+
+        public GameObject(string name) : this(name, true) { }
+
+        internal GameObject(string name, bool inScene)
+        {
+            this.name = name;
+            transform = new Transform();
+            Attach(transform);
+            if (inScene) Engine.roots.Add(this);
+        }
+
+        internal void Attach(Component c)
+        {
+            c.go = this;
+            components.Add(c);
+        }
+
+        public GameObject gameObject => this;
+        public bool activeSelf => activeSelfField;
+        public bool activeInHierarchy => !isAsset && !destroyed && activeSelfField && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
+
+        public void SetActive(bool value)
+        {
+            if (destroyed || activeSelfField == value) return;
+            bool was = activeInHierarchy;
+            activeSelfField = value;
+            if (was != activeInHierarchy)
+            {
+                if (was) Engine.Deactivate(this); else Engine.Activate(this);
+            }
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type type)
+        {
+            var c = (Component)Activator.CreateInstance(type, true);
+            Attach(c);
+            if (activeInHierarchy && !Engine.building) Engine.Awaken(c);
+            return c;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
+
+        public T GetComponentInChildren<T>() where T : Component =>
+            GetComponent<T>() ?? transform.children.Select(c => c.gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
+
+        /// <summary>Calls METHOD on every MonoBehaviour of this object, enabled or not, whatever its access.</summary>
+        public void SendMessage(string methodName, object value = null)
+        {
+            foreach (var mb in components.OfType<MonoBehaviour>().ToList())
+            {
+                MethodInfo m = Engine.FindMethod(mb.GetType(), methodName);
+                if (m == null) continue;
+                ParameterInfo[] ps = m.GetParameters();
+                object[] args = ps.Length == 0 ? null : new[] { Engine.Convert(value, ps[0].ParameterType) };
+                Engine.Call(() => m.Invoke(mb, args));
+            }
+        }
+
+        /// <summary>The active object with this name, or at this path of names.</summary>
+        public static GameObject Find(string name)
+        {
+            string[] parts = name.Trim('/').Split('/');
+            foreach (GameObject go in Engine.AllObjects(activeOnly: true))
+            {
+                if (go.name != parts[0]) continue;
+                Transform t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts.Skip(1)));
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+            }
+            return null;
+        }
+    }
+}
