@@ -82,7 +82,7 @@ public static class Shell
             found = true;
             object[] args = arg == null ? null : new[] { Engine.Convert(arg, m.GetParameters()[0].ParameterType) };
             try { m.Invoke(c, args); }
-            catch (TargetInvocationException e) { Debug.LogError($"{e.InnerException.GetType().Name}: {e.InnerException.Message}"); }
+            catch (TargetInvocationException e) { Debug.LogError($"{e.InnerException.GetType().Name}: {e.InnerException.Message} {e.InnerException.StackTrace?.Split('\n')[0].Trim()}"); }
         }
         if (!found) Debug.Log($"[host] no {method} on {target}");
     }

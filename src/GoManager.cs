@@ -118,6 +118,19 @@ public class GoManager : MonoBehaviour
 
         //  创建敌人
         CreateEnemys();
+
+        //  初始4批之后，路人不够时每4秒补充一批，时间到时随协程一起停止
+        StartCoroutine(DetectionCeratePedestrian_CR(activeTime));
+    }
+
+    IEnumerator DetectionCeratePedestrian_CR(float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        while (true)
+        {
+            DetectionCeratePedestrian();
+            yield return new WaitForSeconds(4);
+        }
     }
 
 
@@ -444,13 +457,13 @@ public class GoManager : MonoBehaviour
     //  显示横幅
     public void ShowBanner()
     {
-
+        AdsManager.instance.BannerShow();
     }
 
     //  单个展现互动广告  Android这边调用写法
     public void ShowInertAd(int num)
     {
-
+        AdsManager.instance.CommonInsertAdsShow();
     }
 
     //延迟加载

@@ -58,7 +58,12 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in components)
+                if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
@@ -68,12 +73,15 @@ namespace UnityEngine
         /// <summary>Calls METHOD on every MonoBehaviour of this object, enabled or not, whatever its access.</summary>
         public void SendMessage(string methodName, object value = null)
         {
-            foreach (var mb in components.OfType<MonoBehaviour>().ToList())
+            List<(MonoBehaviour, MethodInfo)> targets = null;
+            foreach (Component c in components)
+                if (c is MonoBehaviour b && Engine.FindMethod(b.GetType(), methodName) is MethodInfo found)
+                    (targets ??= new List<(MonoBehaviour, MethodInfo)>()).Add((b, found));
+            if (targets == null) return;
+            foreach (var (mb, m) in targets)
             {
-                MethodInfo m = Engine.FindMethod(mb.GetType(), methodName);
-                if (m == null) continue;
-                ParameterInfo[] ps = m.GetParameters();
-                object[] args = ps.Length == 0 ? null : new[] { Engine.Convert(value, ps[0].ParameterType) };
+                Type p = Engine.ParameterType(m);
+                object[] args = p == null ? null : new[] { Engine.Convert(value, p) };
                 Engine.Call(() => m.Invoke(mb, args));
             }
         }

@@ -27,6 +27,8 @@ namespace UnityEngine
         static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
 
         internal bool Live => !destroyed && enabled && gameObject.activeInHierarchy;
+        [NonSerialized] internal Bounds cached;
+        [NonSerialized] internal int mark;
     }
 
     public class BoxCollider : Collider
@@ -57,10 +59,12 @@ namespace UnityEngine
         /// every collider touched is sent to OnControllerColliderHit.</summary>
         public void Move(Vector3 motion)
         {
-            if (!Live) return;
+            if (!Live || motion.magnitude < 1e-7f) return;
             var hits = new List<Collider>();
-            if (!TryMove(motion, hits) && !TryMove(new Vector3(motion.x, 0, 0), hits))
-                TryMove(new Vector3(0, 0, motion.z), hits);
+            Bounds now = bounds, reach = Physics.Grow(now, motion.magnitude);
+            List<Collider> near = Physics.Near(reach).FindAll(c => c != this && !c.isTrigger && Physics.Overlap(reach, c.cached) && c.Live && !c.transform.IsChildOf(transform));
+            if (!TryMove(now, motion, near, hits) && !TryMove(now, new Vector3(motion.x, 0, 0), near, hits))
+                TryMove(now, new Vector3(0, 0, motion.z), near, hits);
             foreach (Collider c in hits.Distinct())
             {
                 if (destroyed || c.destroyed) break;
@@ -68,15 +72,14 @@ namespace UnityEngine
             }
         }
 
-        bool TryMove(Vector3 delta, List<Collider> hits)
+        bool TryMove(Bounds now, Vector3 delta, List<Collider> near, List<Collider> hits)
         {
             if (delta.magnitude < 1e-7f) return false;
-            Bounds now = bounds, next = now;
+            Bounds next = now;
             next.center += delta;
             bool blocked = false;
-            foreach (Collider c in Physics.Near(next))
+            foreach (Collider c in near)
             {
-                if (c == this || c.isTrigger || !c.Live || c.transform.IsChildOf(transform)) continue;
                 Bounds b = c.bounds;
                 if (!Physics.Overlap(next, b)) continue;
                 hits.Add(c);
@@ -89,6 +92,8 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
+        [NonSerialized] internal static readonly List<Rigidbody> all = new List<Rigidbody>();
+        public Rigidbody() { all.Add(this); }
         public float mass = 1, drag, angularDrag = 0.05f;
         public bool isKinematic, useGravity = true;
         public RigidbodyConstraints constraints;
@@ -137,7 +142,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        const float Cell = 4f;
+        const float Cell = 2f;
         static readonly Dictionary<(int, int), List<Collider>> grid = new Dictionary<(int, int), List<Collider>>();
         static readonly List<Collider> large = new List<Collider>();
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
@@ -157,22 +162,25 @@ namespace UnityEngine
             return false;
         }
 
-        static IEnumerable<(int, int)> Cells(Bounds b)
-        {
-            for (int x = (int)Math.Floor((b.min.x - 1) / Cell); x <= (int)Math.Floor((b.max.x + 1) / Cell); x++)
-                for (int z = (int)Math.Floor((b.min.z - 1) / Cell); z <= (int)Math.Floor((b.max.z + 1) / Cell); z++)
-                    yield return (x, z);
-        }
 
-        /// <summary>Colliders that may overlap b (from the grid made at this frame's physics step).</summary>
-        internal static IEnumerable<Collider> Near(Bounds b)
+        static int stamp;
+
+        internal static Bounds Grow(Bounds b, float by) => new Bounds(b.center, b.size + new Vector3(by, by, by) * 2);
+
+        static readonly List<Collider> found = new List<Collider>();
+
+        /// <summary>Colliders that may overlap b (from the grid made at this frame's physics step); the list is reused by the next call.</summary>
+        internal static List<Collider> Near(Bounds b)
         {
-            var seen = new HashSet<Collider>(large);
-            foreach (Collider c in large) yield return c;
-            foreach (var cell in Cells(b))
-                if (grid.TryGetValue(cell, out List<Collider> list))
-                    foreach (Collider c in list)
-                        if (seen.Add(c)) yield return c;
+            found.Clear();
+            found.AddRange(large);
+            stamp++;
+            for (int x = (int)Math.Floor(b.min.x / Cell); x <= (int)Math.Floor(b.max.x / Cell); x++)
+                for (int z = (int)Math.Floor(b.min.z / Cell); z <= (int)Math.Floor(b.max.z / Cell); z++)
+                    if (grid.TryGetValue((x, z), out List<Collider> list))
+                        foreach (Collider c in list)
+                            if (c.mark != stamp) { c.mark = stamp; found.Add(c); }
+            return found;
         }
 
         internal static void Step()
@@ -183,17 +191,18 @@ namespace UnityEngine
             List<Collider> live = Collider.all.Where(c => c.Live).ToList();
             foreach (Collider c in live)
             {
-                Bounds b = c.bounds;
+                Bounds b = c.cached = c.bounds;
                 if (b.size.x > 40 || b.size.z > 40) { large.Add(c); continue; }
-                foreach (var cell in Cells(b))
-                {
-                    if (!grid.TryGetValue(cell, out List<Collider> list)) grid[cell] = list = new List<Collider>();
-                    list.Add(c);
-                }
+                for (int x = (int)Math.Floor((b.min.x - 1) / Cell); x <= (int)Math.Floor((b.max.x + 1) / Cell); x++)
+                    for (int z = (int)Math.Floor((b.min.z - 1) / Cell); z <= (int)Math.Floor((b.max.z + 1) / Cell); z++)
+                    {
+                        if (!grid.TryGetValue((x, z), out List<Collider> list)) grid[(x, z)] = list = new List<Collider>();
+                        list.Add(c);
+                    }
             }
-            foreach (GameObject go in Engine.AllObjects(true).ToList())
-                foreach (Rigidbody rb in go.components.OfType<Rigidbody>().ToList())
-                    if (!rb.destroyed) rb.Step();
+            Rigidbody.all.RemoveAll(r => r.destroyed);
+            foreach (Rigidbody rb in Rigidbody.all.ToList())
+                if (!rb.destroyed && rb.gameObject.activeInHierarchy) rb.Step();
             Triggers(live);
         }
 
@@ -203,11 +212,11 @@ namespace UnityEngine
             foreach (Collider t in live)
             {
                 if (!t.isTrigger) continue;
-                Bounds tb = t.bounds;
+                Bounds tb = t.cached;
                 foreach (Collider c in Near(tb))
                 {
-                    if (c.isTrigger || !c.Live || t.transform.IsChildOf(c.transform) || c.transform.IsChildOf(t.transform)) continue;
-                    if (Overlap(tb, c.bounds)) now.Add((t, c));
+                    if (c.isTrigger || !Overlap(tb, c.cached) || t.transform.IsChildOf(c.transform) || c.transform.IsChildOf(t.transform)) continue;
+                    now.Add((t, c));
                 }
             }
             foreach (var (t, c) in now)

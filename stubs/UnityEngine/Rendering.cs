@@ -29,6 +29,9 @@ namespace UnityEngine
         public Material sharedMaterial;
         bool instanced;
         [NonSerialized] bool? visible;
+        [NonSerialized] internal static readonly List<Renderer> all = new List<Renderer>();
+
+        public Renderer() { all.Add(this); }
 
         /// <summary>The first read after a material is set gives this renderer its own copy, "NAME (Instance)".</summary>
         public Material material
@@ -51,10 +54,11 @@ namespace UnityEngine
         internal static void UpdateVisibility()
         {
             Camera cam = Camera.main;
-            foreach (GameObject go in Engine.AllObjects(true).ToList())
-                foreach (Renderer r in go.components.OfType<Renderer>())
+            all.RemoveAll(r => r.destroyed);
+            foreach (Renderer r in all.ToList())
                 {
-                    if (!go.components.Any(c => c is MonoBehaviour mb && Engine.FindMethod(mb.GetType(), "OnBecameVisible") != null)) continue;
+                    GameObject go = r.gameObject;
+                    if (!go.activeInHierarchy || !go.components.Any(c => c is MonoBehaviour mb && Engine.FindMethod(mb.GetType(), "OnBecameVisible") != null)) continue;
                     bool now = cam != null && r.enabled && cam.Sees(r.transform.position);
                     if (r.visible == now || (r.visible == null && !now)) { r.visible = now; continue; }
                     r.visible = now;
@@ -71,8 +75,18 @@ namespace UnityEngine
     {
         public const float Width = 800, Height = 600, FieldOfView = 60;
 
-        public static Camera main =>
-            Engine.AllObjects(true).Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        [NonSerialized] static readonly List<Camera> all = new List<Camera>();
+
+        public Camera() { all.Add(this); }
+
+        public static Camera main
+        {
+            get
+            {
+                all.RemoveAll(c => c.destroyed);
+                return all.FirstOrDefault(c => c.enabled && c.tag == "MainCamera" && c.gameObject.activeInHierarchy);
+            }
+        }
 
         static float Tan => MathF.Tan(FieldOfView / 2 * Mathf.Deg2Rad);
 
@@ -123,6 +137,9 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         [NonSerialized] readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         [NonSerialized] readonly Dictionary<AnimationClip, float> playing = new Dictionary<AnimationClip, float>();
+        [NonSerialized] static readonly List<Animator> all = new List<Animator>();
+
+        public Animator() { all.Add(this); }
 
         public void SetInteger(string name, int value) => ints[name] = value;
         public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
@@ -130,9 +147,9 @@ namespace UnityEngine
         /// <summary>Each playing clip advances; its events are sent to this object when their time is reached.</summary>
         internal static void StepAll()
         {
-            foreach (GameObject go in Engine.AllObjects(true).ToList())
-                foreach (Animator a in go.components.OfType<Animator>().ToList())
-                    if (a.enabled && a.runtimeAnimatorController != null && !a.destroyed) a.Step();
+            all.RemoveAll(a => a.destroyed);
+            foreach (Animator a in all.ToList())
+                if (a.enabled && a.runtimeAnimatorController != null && !a.destroyed && a.gameObject.activeInHierarchy) a.Step();
         }
 
         void Step()
