@@ -203,7 +203,7 @@ public class EnemyControl : MonoBehaviour
                         // OverThrow sets it again.
                         isEmbrace = false;
                         //概率
-                        if (Random.Range(0, 11) < 6)
+                        if (Random.Range(0, 10) < 6)
                         {
                             //若玩家有护盾
                             if (player.GetComponent<PlayerControler>().isInvincible)

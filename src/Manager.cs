@@ -166,12 +166,24 @@ public class Manager : MonoBehaviour
         SDKManager._instance.timerNum = SDKManager._instance.adInterval;
     }
 
+    //  弹出文本消息，与城市中的 GoManager.ShowHnit 相同，3秒后消失
     public void ShowPopupHint(string Msg)
     {
+        Transform canvas = GameObject.Find("Canvas").transform;
+        if (canvas.Find("hint") != null)
+        {
+            return;
+        }
+        GameObject hintPre = Resources.Load("hint") as GameObject;
+        GameObject hint = Instantiate(hintPre, canvas);
+        hint.name = hintPre.name;
+        hint.transform.GetChild(0).GetComponent<Text>().text = Msg;
+        Destroy(hint, 3);
     }
 
     public void InterstitialPlay(int ggtp)
     {
+        AdsManager.instance.CommonInsertAdsShow();
     }
     public void videoAd(int ggTP)
     {
