@@ -45,5 +45,7 @@ public static class Play
 
     public static GameObject Find(string path) => Shell.Find(path);
 
+    public static Transform[] Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild).ToArray();
+
     public static T Get<T>(string path) => Find(path).GetComponent<T>();
 }
