@@ -357,4 +357,46 @@ public class CityTests
         Play.Do("send SettingPanel OnAudioToggle false", "wait 1.1", "send SettingPanel OnColsePanelButton");
         Assert.Null(GameObject.Find("ButtonMusic(Clone)"));
     }
+
+    /// <summary>Puts mover just behind target, facing it, and moves it into target.</summary>
+    static void Bump(Transform mover, Transform target)
+    {
+        mover.position = target.position - new Vector3(1.1f, 0, 0);
+        mover.LookAt(target.position);
+        Play.Do("wait 0.02");
+        mover.position = target.position - new Vector3(1.1f, 0, 0);
+        mover.LookAt(target.position);
+        mover.GetComponent<CharacterController>().Move(mover.forward * 0.3f);
+    }
+
+    [Fact]
+    public void WhereGroupsMeetTheBiggerOneTakes()
+    {
+        Play.Start("MainScene");
+        StartRound();
+        EnemyAI_Control[] rivals = Play.Children(Play.Find("EnemyList").transform).Select(t => t.GetComponent<EnemyAI_Control>()).ToArray();
+        foreach (EnemyAI_Control r in rivals) r.GetComponent<Pathfinding.AIPath>().enabled = false;
+
+        // A lone rival run into by a bigger player joins the player.
+        Waimai.takeCount = 3;
+        Bump(Waimai.transform, rivals[0].transform);
+        Assert.False(rivals[0].enabled);
+        Assert.Equal(Waimai.transform, rivals[0].GetComponent<Pedestrian_Control>().lead_Transform);
+
+        // A rival of 1 against a rival of 2: the smaller leader is taken.
+        rivals[2].takeCount = 2;
+        Bump(rivals[2].transform, rivals[1].transform);
+        Assert.False(rivals[1].enabled);
+        Assert.Equal(rivals[2].transform, rivals[1].GetComponent<Pedestrian_Control>().lead_Transform);
+
+        // Followers of two rivals: the follower of the smaller group changes side.
+        Pedestrian_Control small = Play.Find("PedestrianList").transform.GetChild(0).GetComponent<Pedestrian_Control>();
+        Pedestrian_Control big = Play.Find("PedestrianList").transform.GetChild(1).GetComponent<Pedestrian_Control>();
+        small.SetFollow(small, rivals[3].EnemyMaterial, rivals[3].characterType, rivals[3].transform);
+        big.SetFollow(big, rivals[4].EnemyMaterial, rivals[4].characterType, rivals[4].transform);
+        rivals[4].takeCount = 5;
+        Play.Do("wait 0.6");
+        Bump(big.transform, small.transform);
+        Assert.Equal(rivals[4].transform, small.lead_Transform);
+    }
 }
