@@ -28,6 +28,16 @@ public class RunTests
         return one;
     }
 
+    /// <summary>An enemy just ahead of the standing player turns to it for a frame.</summary>
+    static EnemyControl EnemyMeetsPlayer()
+    {
+        EnemyControl enemy = EnemyAhead(0.9f);
+        enemy.transform.LookAt(Player.transform.position);
+        Player.isRun = false;
+        Play.Do("wait 0.02");
+        return enemy;
+    }
+
     [Fact]
     public void MainPanelChoosesColourHeadwearSoundAndMap()
     {
@@ -124,10 +134,7 @@ public class RunTests
     {
         Play.Start("play");
         StartRound();
-        EnemyControl enemy = EnemyAhead(0.9f);
-        enemy.transform.LookAt(Player.transform.position);
-        Player.isRun = false;
-        Play.Do("wait 0.02");
+        EnemyControl enemy = EnemyMeetsPlayer();
         if (Player.transform.parent != enemy.transform)
         {
             Assert.Equal(1, enemy.ani.GetInteger("enemy3"));
@@ -149,10 +156,7 @@ public class RunTests
         Play.Start("play");
         StartRound();
         Player.isInvincible = true;
-        Player.isRun = false;
-        EnemyControl enemy = EnemyAhead(0.9f);
-        enemy.transform.LookAt(Player.transform.position);
-        Play.Do("wait 0.02");
+        EnemyControl enemy = EnemyMeetsPlayer();
         Assert.Null(Player.transform.parent);
         Assert.Equal(1, enemy.ani.GetInteger("enemy3"));
     }
@@ -163,10 +167,7 @@ public class RunTests
         {
             Play.Start("play", seed: seed);
             StartRound();
-            EnemyControl enemy = EnemyAhead(0.9f);
-            enemy.transform.LookAt(Player.transform.position);
-            Player.isRun = false;
-            Play.Do("wait 0.02");
+            EnemyControl enemy = EnemyMeetsPlayer();
             if (Player.transform.parent == enemy.transform) return enemy;
         }
     }

@@ -14,7 +14,6 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public static double[] T = new double[40];
         public const float FrameTime = 0.02f;
         public static TextWriter Out = Console.Out;
         internal static readonly List<GameObject> roots = new List<GameObject>();
@@ -176,53 +175,23 @@ namespace UnityEngine
         /// <summary>Runs one frame of 0.02 s.</summary>
         public static void Step()
         {
-            var sw0 = System.Diagnostics.Stopwatch.StartNew();
             Time.frameCount++;
-            T[0] += sw0.Elapsed.TotalMilliseconds;
-            var sw1 = System.Diagnostics.Stopwatch.StartNew();
             Input.BeginFrame();
-            T[1] += sw1.Elapsed.TotalMilliseconds;
-            var sw2 = System.Diagnostics.Stopwatch.StartNew();
             RunStarts();
-            T[2] += sw2.Elapsed.TotalMilliseconds;
-            var sw3 = System.Diagnostics.Stopwatch.StartNew();
             foreach (MonoBehaviour mb in Behaviours()) if (mb.started && mb.fixedUpdate != null && Live(mb)) Call(mb.fixedUpdate);
-            T[3] += sw3.Elapsed.TotalMilliseconds;
-            var sw4 = System.Diagnostics.Stopwatch.StartNew();
             Physics.Step();
-            T[4] += sw4.Elapsed.TotalMilliseconds;
-            var sw5 = System.Diagnostics.Stopwatch.StartNew();
             RunStarts();
-            T[5] += sw5.Elapsed.TotalMilliseconds;
-            var sw6 = System.Diagnostics.Stopwatch.StartNew();
             foreach (MonoBehaviour mb in Behaviours()) if (mb.started && mb.update != null && Live(mb)) Call(mb.update);
-            T[6] += sw6.Elapsed.TotalMilliseconds;
-            var sw7 = System.Diagnostics.Stopwatch.StartNew();
             RunInvokes();
-            T[7] += sw7.Elapsed.TotalMilliseconds;
             foreach (Coroutine co in coroutines.ToList())
                 if (!co.stopped && !co.owner.destroyed && Ready(co)) Resume(co);
-            var sw8 = System.Diagnostics.Stopwatch.StartNew();
             coroutines.RemoveAll(c => c.stopped || c.owner.destroyed);
-            T[8] += sw8.Elapsed.TotalMilliseconds;
-            var sw9 = System.Diagnostics.Stopwatch.StartNew();
             foreach (MonoBehaviour mb in Behaviours()) if (mb.started && mb.lateUpdate != null && Live(mb)) Call(mb.lateUpdate);
-            T[9] += sw9.Elapsed.TotalMilliseconds;
-            var sw10 = System.Diagnostics.Stopwatch.StartNew();
             Animator.StepAll();
-            T[10] += sw10.Elapsed.TotalMilliseconds;
-            var sw11 = System.Diagnostics.Stopwatch.StartNew();
             Renderer.UpdateVisibility();
-            T[11] += sw11.Elapsed.TotalMilliseconds;
-            var sw12 = System.Diagnostics.Stopwatch.StartNew();
             RunDestroys();
-            T[12] += sw12.Elapsed.TotalMilliseconds;
-            var sw13 = System.Diagnostics.Stopwatch.StartNew();
             SceneManager.EndOfFrame();
-            T[13] += sw13.Elapsed.TotalMilliseconds;
-            var sw14 = System.Diagnostics.Stopwatch.StartNew();
             Input.EndFrame();
-            T[14] += sw14.Elapsed.TotalMilliseconds;
         }
 
         static bool Live(MonoBehaviour mb) => !mb.destroyed && mb.enabled && mb.go.activeInHierarchy;
