@@ -94,8 +94,10 @@ public class SDKManager : MonoBehaviour
         AndroidReturnButtonClick();
     }
 
+    //开始0.5秒后向安卓请求广告类型（回调 Manager.setGGtype）
     void Ad()
     {
+        Manager._instance.getGG();
     }
     public void SetIsShowAd()
     {

@@ -201,7 +201,6 @@ public class RunTests
     public void FallsCountEnemiesOffAndFailThePlayer()
     {
         Play.Start("play", ads: 2);
-        Play.Do("wait 0.1", "send manager getGG");
         StartRound();
         EnemyControl[] enemies = Enemies;
         foreach (EnemyControl e in enemies.Skip(1)) e.transform.position = new Vector3(0, -3, 0);
@@ -213,7 +212,6 @@ public class RunTests
         Assert.True(Play.Find("Canvas/resultPanel").activeSelf);
 
         Play.Start("play", ads: 2);
-        Play.Do("wait 0.1", "send manager getGG");
         StartRound();
         Player.transform.position = new Vector3(0, 0, -30);
         string printed = Play.Do("wait 1");
@@ -281,8 +279,8 @@ public class RunTests
     public void AdTypeSetsTheIntervalAndRewardButtons()
     {
         Play.Start("play", ads: 1);
-        string printed = Play.Do("wait 0.1", "send manager getGG");
-        Assert.Contains("[activity] getGtp", printed);
+        Assert.DoesNotContain("[activity] getGtp", Play.Do("wait 0.48"));
+        Assert.Contains("[activity] getGtp", Play.Do("wait 0.04"));
         Assert.Equal(2, Manager._instance.ggType);
         Assert.Equal(60, SDKManager._instance.adInterval);
         Assert.True(Play.Find("Canvas/mainPanel/jlStartButton").activeSelf);
@@ -294,7 +292,7 @@ public class RunTests
         Assert.Contains("[activity] showBanner", Play.Do("wait 60"));
 
         Play.Start("play", ads: 0);
-        Assert.DoesNotContain("showBanner", Play.Do("wait 0.1", "send manager getGG"));
+        Assert.DoesNotContain("showBanner", Play.Do("wait 0.6"));
         Assert.False(Play.Find("Canvas/mainPanel/jlStartButton").activeSelf);
     }
 
