@@ -55,17 +55,7 @@ public static class Shell
     }
 
     /// <summary>The scene object with this name or path, shown or hidden.</summary>
-    public static GameObject Find(string path)
-    {
-        string[] parts = path.Split('/');
-        foreach (GameObject go in Engine.AllObjects(false))
-        {
-            if (go.name != parts[0]) continue;
-            Transform t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts.Skip(1)));
-            if (t != null) return t.gameObject;
-        }
-        return null;
-    }
+    public static GameObject Find(string path) => Engine.Find(path, activeOnly: false);
 
     /// <summary>What a button, toggle or native callback does: METHOD on OBJECT's components.</summary>
     static void Send(string target, string method, string arg)

@@ -44,6 +44,19 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The scene object with this name, or at this path of names (active ones only, or shown or hidden).</summary>
+        public static GameObject Find(string path, bool activeOnly)
+        {
+            string[] parts = path.Trim('/').Split('/');
+            foreach (GameObject go in AllObjects(activeOnly))
+            {
+                if (go.name != parts[0]) continue;
+                Transform t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts.Skip(1)));
+                if (t != null && (!activeOnly || t.gameObject.activeInHierarchy)) return t.gameObject;
+            }
+            return null;
+        }
+
         static List<MonoBehaviour> Behaviours()
         {
             var list = new List<MonoBehaviour>();

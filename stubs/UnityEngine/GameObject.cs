@@ -67,9 +67,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>() where T : Component =>
-            GetComponent<T>() ?? transform.children.Select(c => c.gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
-
         /// <summary>Calls METHOD on every MonoBehaviour of this object, enabled or not, whatever its access.</summary>
         public void SendMessage(string methodName, object value = null)
         {
@@ -87,16 +84,6 @@ namespace UnityEngine
         }
 
         /// <summary>The active object with this name, or at this path of names.</summary>
-        public static GameObject Find(string name)
-        {
-            string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject go in Engine.AllObjects(activeOnly: true))
-            {
-                if (go.name != parts[0]) continue;
-                Transform t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts.Skip(1)));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            return null;
-        }
+        public static GameObject Find(string name) => Engine.Find(name, activeOnly: true);
     }
 }

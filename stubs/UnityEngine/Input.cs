@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape, P, R, Space, Return }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
@@ -39,12 +39,11 @@ namespace UnityEngine.SceneManagement
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         static int pending = -1;
         static AsyncOperation loading;
-        public static string ActiveScene { get; private set; } = "";
 
         /// <summary>Adds a scene to the build order: its index is the order of registration.</summary>
         public static void Register(string name, Action build) => scenes.Add((name, build));
 
-        internal static void Reset() { scenes.Clear(); pending = -1; loading = null; ActiveScene = ""; }
+        internal static void Reset() { scenes.Clear(); pending = -1; loading = null; }
 
         static int IndexOf(string name) => scenes.FindIndex(s => string.Equals(s.name, name, StringComparison.OrdinalIgnoreCase));
 
@@ -93,8 +92,7 @@ namespace UnityEngine.SceneManagement
         static void Switch(int index)
         {
             Engine.ClearScene();
-            ActiveScene = scenes[index].name;
-            Debug.Log($"[scene] {ActiveScene}");
+            Debug.Log($"[scene] {scenes[index].name}");
             Engine.Build(scenes[index].build);
         }
     }

@@ -95,7 +95,7 @@ namespace UnityEngine
         [NonSerialized] internal static readonly List<Rigidbody> all = new List<Rigidbody>();
         public Rigidbody() { all.Add(this); }
         public float mass = 1, drag, angularDrag = 0.05f;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
         public RigidbodyConstraints constraints;
         public Vector3 velocity;
 
@@ -106,7 +106,7 @@ namespace UnityEngine
         {
             if (isKinematic) { velocity = Vector3.zero; return; }
             float dt = Time.deltaTime;
-            if (useGravity) velocity += new Vector3(0, -9.81f * dt, 0);
+            velocity += new Vector3(0, -9.81f * dt, 0);
             velocity *= Math.Max(0, 1 - drag * dt);
             Collider own = GetComponent<Collider>();
             float bottom = own != null && own.Live ? own.bounds.min.y : transform.position.y;
