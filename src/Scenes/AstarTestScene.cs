@@ -8,6 +8,7 @@ public static class AstarTestScene
 
     public static void Build()
     {
+        Scenes.Ads();
         GameObject cam = Scenes.Obj("Main Camera", position: new Vector3(0, 20, -10), tag: "MainCamera");
         cam.transform.localRotation = Quaternion.Euler(60, 0, 0);
         cam.AddComponent<Camera>();

@@ -37,7 +37,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
-        static int pending = -1;
+        static int pending = -1, loadingIndex;
         static AsyncOperation loading;
 
         /// <summary>Adds a scene to the build order: its index is the order of registration.</summary>
@@ -69,8 +69,6 @@ namespace UnityEngine.SceneManagement
             if (Check(index, sceneName)) { loading = op; pending = -1; loadingIndex = index; }
             return op;
         }
-
-        static int loadingIndex;
 
         /// <summary>Loads a scene at once, as the host's start does.</summary>
         public static void Load(string sceneName)

@@ -31,11 +31,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Instantiate(original, null, true, position, rotation);
-            return copy;
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            Instantiate(original, null, true, position, rotation);
 
         static T Instantiate<T>(T original, Transform parent, bool placed, Vector3 position = default, Quaternion rotation = default) where T : Object
         {
