@@ -60,16 +60,9 @@ namespace UnityEngine
         static List<MonoBehaviour> Behaviours()
         {
             var list = new List<MonoBehaviour>();
-            var stack = new Stack<Transform>();
-            for (int i = roots.Count - 1; i >= 0; i--) stack.Push(roots[i].transform);
-            while (stack.Count > 0)
-            {
-                Transform t = stack.Pop();
-                if (t.destroyed || !t.gameObject.activeSelfField) continue;
-                foreach (Component c in t.gameObject.components)
+            foreach (GameObject go in AllObjects(true))
+                foreach (Component c in go.components)
                     if (c is MonoBehaviour mb && mb.enabled && !mb.destroyed) list.Add(mb);
-                for (int i = t.children.Count - 1; i >= 0; i--) stack.Push(t.children[i]);
-            }
             return list;
         }
 

@@ -56,14 +56,14 @@ namespace UnityEngine
             Camera cam = Camera.main;
             all.RemoveAll(r => r.destroyed);
             foreach (Renderer r in all.ToList())
-                {
-                    GameObject go = r.gameObject;
-                    if (!go.activeInHierarchy || !go.components.Any(c => c is MonoBehaviour mb && Engine.FindMethod(mb.GetType(), "OnBecameVisible") != null)) continue;
-                    bool now = cam != null && r.enabled && cam.Sees(r.transform.position);
-                    if (r.visible == now || (r.visible == null && !now)) { r.visible = now; continue; }
-                    r.visible = now;
-                    go.SendMessage(now ? "OnBecameVisible" : "OnBecameInvisible");
-                }
+            {
+                GameObject go = r.gameObject;
+                if (!go.activeInHierarchy || !go.components.Any(c => c is MonoBehaviour mb && Engine.FindMethod(mb.GetType(), "OnBecameVisible") != null)) continue;
+                bool now = cam != null && r.enabled && cam.Sees(r.transform.position);
+                if (r.visible == now || (r.visible == null && !now)) { r.visible = now; continue; }
+                r.visible = now;
+                go.SendMessage(now ? "OnBecameVisible" : "OnBecameInvisible");
+            }
         }
     }
 
