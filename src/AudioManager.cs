@@ -56,6 +56,8 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public void Shake()
     {
+        if (!AllManager.isShake)
+            return;
         try
         {
             using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))

@@ -150,7 +150,7 @@ public class EnemyControl : MonoBehaviour
             ani.SetInteger("enemy2", 1);
         }
         //玩家是可挣脱的
-        if (transform.childCount >= 3 && player.GetComponent<PlayerControler>().isMustGetOut)
+        if (transform.childCount >= 3 && terget == player && player.GetComponent<PlayerControler>().isMustGetOut)
         {
             player.GetComponent<PlayerControler>().isMustGetOut = false;
             player.GetComponent<PlayerControler>().BreakFree();
@@ -203,7 +203,7 @@ public class EnemyControl : MonoBehaviour
                         // OverThrow sets it again.
                         isEmbrace = false;
                         //概率
-                        if (Random.Range(0, 10) < 6)
+                        if (Random.Range(0, 11) < 6)
                         {
                             //若玩家有护盾
                             if (player.GetComponent<PlayerControler>().isInvincible)

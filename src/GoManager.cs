@@ -463,7 +463,8 @@ public class GoManager : MonoBehaviour
     //  单个展现互动广告  Android这边调用写法
     public void ShowInertAd(int num)
     {
-        AdsManager.instance.CommonInsertAdsShow();
+        if (AdsManager.instance.ggval != 0)
+            AdsManager.instance.CommonInsertAdsShow();
     }
 
     //延迟加载

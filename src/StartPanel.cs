@@ -34,7 +34,7 @@ public class StartPanel : MonoBehaviour
     public bool isStartGame = false;
 
     /// <summary>
-    /// 1-based selection: 1 to 10 while choosing skins, 1 to 13 while choosing hats.
+    /// 1-based selection: 1 to 10 while choosing skins or hats.
     /// </summary>
     private int playerCapNum = 1;
     public Text topScoreLabel;
@@ -201,10 +201,10 @@ public class StartPanel : MonoBehaviour
         }
         else
         {
-            // Hats wrap from 1 to 13; hats only update the lock state, not the material.
+            // Hats wrap from 1 to 10; hats only update the lock state, not the material.
             if (playerCapNum == 1)
             {
-				playerCapNum = 13;
+				playerCapNum = 10;
             }
             else
             {
@@ -285,8 +285,8 @@ public class StartPanel : MonoBehaviour
         }
         else
         {
-            // Going right from hat 13 wraps to 1.
-            if (playerCapNum == 13)
+            // Going right from hat 10 wraps to 1.
+            if (playerCapNum == 10)
             {
                 playerCapNum = 1;
             }

@@ -102,6 +102,15 @@ public class AdsTests
         Assert.Equal(1, Interstitials(Play.Do("focus off", "wait 10", "focus on")));
     }
 
+    [Theory]
+    [InlineData(0, 0)]
+    [InlineData(1, 1)]
+    public void TheCitySettingsShowAnInterstitialOnlyWithAds(int ads, int shown)
+    {
+        Play.Start("MainScene", ads: ads);
+        Assert.Equal(shown, Interstitials(Play.Do("wait 0.1", "send StartPanel OnSettingButton", "wait 0.02")));
+    }
+
     [Fact]
     public void SetAdNumKeepsTheCountAndReportsText()
     {

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -70,21 +69,24 @@ public class AstarTestTests
         return hit.point;
     }
 
+    static string[] GraphUpdates(string printed) => printed.Split('\n').Where(l => l.StartsWith("[astar]")).Select(l => l.Trim()).ToArray();
+
     [Fact]
-    public void PlacingAndRemovingUpdatesTheGraphAtOnce()
+    public void PlacingAndRemovingUpdatesTheGraph()
     {
         Start();
         foreach (Transform w in Walkers) w.GetComponent<Move>().enabled = false;
+        Play.Get<RecastTileUpdateHandler>("A*").enabled = false;
         Vector3 point = PointAtGround();
         string printed = Play.Do("key p", "wait 0.02");
         GameObject block = Play.Find("Block(Clone)");
         Assert.Equal(point, block.transform.position);
-        Assert.Contains("[astar] graph updated over " + block.GetComponent<Collider>().bounds, printed);
+        Assert.Equal(new[] { "[astar] graph updated over " + block.GetComponent<Collider>().bounds }, GraphUpdates(printed));
 
         Bounds b = block.GetComponent<Collider>().bounds;
         printed = Play.Do("key r", "wait 0.02");
         Assert.True(block == null);
-        Assert.Contains("[astar] graph updated over " + b, printed);
+        Assert.Equal(new[] { "[astar] graph updated over " + b }, GraphUpdates(printed));
         Assert.DoesNotContain("[astar]", Play.Do("key r", "wait 0.02"));
         Assert.NotNull(Play.Find("Ground"));
 
@@ -96,24 +98,17 @@ public class AstarTestTests
     }
 
     [Fact]
-    public void RecastTileUpdateAnnouncesItsBoundsOnStartAndDestroy()
+    public void ABlockAnnouncesItsOwnBoundsToTheGraphOnStartAndDestroy()
     {
-        var announced = new List<Bounds>();
-        System.Action<Bounds> listen = announced.Add;
         Start();
-        RecastTileUpdate.OnNeedUpdates += listen;
-        try
-        {
-            foreach (Transform w in Walkers) w.GetComponent<Move>().enabled = false;
-            PointAtGround();
-            Play.Do("key p", "wait 0.02", "wait 0.02");
-            GameObject block = Play.Find("Block(Clone)");
-            Assert.Equal(new[] { block.GetComponent<Collider>().bounds }, announced);
-            Vector3 at = block.transform.position;
-            Play.Do("key r", "wait 0.02");
-            Assert.Equal(new Bounds(at, Vector3.zero), announced[1]);
-        }
-        finally { RecastTileUpdate.OnNeedUpdates -= listen; }
+        foreach (Transform w in Walkers) w.GetComponent<Move>().enabled = false;
+        Play.Get<ObjectPlacer>("ObjectPlacer").issueGUOs = false;
+        Vector3 point = PointAtGround();
+        string printed = Play.Do("key p", "wait 0.04");
+        GameObject block = Play.Find("Block(Clone)");
+        Assert.Equal(new[] { "[astar] graph updated over " + block.GetComponent<Collider>().bounds }, GraphUpdates(printed));
+        printed = Play.Do("key r", "wait 0.04");
+        Assert.Equal(new[] { "[astar] graph updated over " + new Bounds(point, Vector3.zero) }, GraphUpdates(printed));
     }
 
     [Fact]

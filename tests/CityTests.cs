@@ -42,10 +42,13 @@ public class CityTests
         Assert.Equal(1, PlayerCapNum);
         Assert.False(Play.Find("Canvas/StartPanel/lockimg").activeSelf);
 
+        // Hats wrap 1..10 like skins: every hat the arrows reach has its lock.
         Play.Do("send colorToggle set_isOn false", "send StartPanel OnLeftSelectColorButton");
-        Assert.Equal(13, PlayerCapNum);
+        Assert.Equal(10, PlayerCapNum);
         Play.Do("send StartPanel OnRightSelectColorButton");
         Assert.Equal(1, PlayerCapNum);
+        Assert.DoesNotContain("[error]", Play.Do(Enumerable.Repeat("send StartPanel OnRightSelectColorButton", 13).ToArray()));
+        Assert.Equal(4, PlayerCapNum);
     }
 
     [Fact]
@@ -146,6 +149,17 @@ public class CityTests
         p.GetComponent<CharacterController>().Move(p.transform.forward * 0.3f);
         Assert.Equal(Waimai.transform, q.lead_Transform);
         Assert.Equal(3, Waimai.takeCount);
+    }
+
+    [Fact]
+    public void WithVibrationOffTakingPeopleDoesNotShake()
+    {
+        Play.Start("MainScene");
+        StartRound();
+        Play.Do("send SettingPanel OnShakeToggle false");
+        Pedestrian_Control p = PasserByAhead();
+        Assert.DoesNotContain("DeviceShake", Play.Do("wait 0.2"));
+        Assert.Equal(Waimai.transform, p.lead_Transform);
     }
 
     [Fact]

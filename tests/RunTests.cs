@@ -189,6 +189,27 @@ public class RunTests
     }
 
     [Fact]
+    public void BreakingFreeReleasesOnlyTheEnemyHoldingThePlayer()
+    {
+        EnemyControl holder = GrabbedByAnEnemy();
+        // The holder goes last among the enemies; of two that come before it each frame, one carries the other.
+        Transform enemys = holder.transform.parent;
+        holder.transform.SetParent(null);
+        holder.transform.SetParent(enemys);
+        EnemyControl carrier = Enemies[0], carried = Enemies[1];
+        carried.transform.SetParent(carrier.transform);
+        carrier.terget = carried.transform;
+        string printed = "";
+        for (int i = 0; i < 12 && Play.Find("Canvas/stuggleImg").activeSelf; i++) printed += Play.Do("tap", "wait 0.1");
+        printed += Play.Do("wait 0.1");
+        Assert.NotEqual(holder.transform, Player.transform.parent);
+        Assert.Null(holder.terget);
+        Assert.Equal(carried.transform, carrier.terget);
+        Assert.Equal(carrier.transform, carried.transform.parent);
+        Assert.DoesNotContain("[error]", printed);
+    }
+
+    [Fact]
     public void AnEmptyStruggleBarFailsThePlayer()
     {
         GrabbedByAnEnemy();

@@ -13,7 +13,7 @@ public static class AstarTestScene
         cam.transform.localRotation = Quaternion.Euler(60, 0, 0);
         cam.AddComponent<Camera>();
         Scenes.Obj("Ground", position: new Vector3(0, -0.5f, 0)).AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-        Scenes.Add<AstarPath>("A*");
+        Scenes.Add<AstarPath>("A*").gameObject.AddComponent<RecastTileUpdateHandler>();
 
         // AstarMove 的角色预制体
         GameObject walker = Scenes.Obj("Walker");
@@ -29,7 +29,6 @@ public static class AstarTestScene
         block.AddComponent<RecastTileUpdate>();
         ObjectPlacer placer = Scenes.Add<ObjectPlacer>("ObjectPlacer");
         placer.go = Resources.Add("AstarTest/Block", block);
-        placer.direct = true;
 
         Scenes.Add<NavMeshRenderer>("NavMeshRenderer");
         Transform pedestrians = Scenes.Add<ControlPedetrian>("ControlPedetrian").transform;

@@ -1,5 +1,5 @@
-// Stand-in for the A* path-finding package's graph holder: updates are queued and, when flushed,
-// applied by printing the bounds they cover.
+// Stand-in for the A* path-finding package's graph holder: updates are queued and applied, at the
+// end of each frame or when flushed, by printing the bounds they cover.
 using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
@@ -10,6 +10,8 @@ public class AstarPath : MonoBehaviour
     readonly List<GraphUpdateObject> queued = new List<GraphUpdateObject>();
 
     void Awake() { active = this; }
+
+    void LateUpdate() => FlushGraphUpdates();
 
     public void UpdateGraphs(GraphUpdateObject guo) => queued.Add(guo);
 
