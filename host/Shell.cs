@@ -81,7 +81,17 @@ public static class Shell
     {
         GameObject go = t.gameObject;
         Text text = go.GetComponent<Text>();
-        Debug.Log($"{indent}{go.name} [{(go.activeSelf ? "active" : "inactive")}] pos={t.position} tag={go.tag}" + (text != null ? $" text=\"{text.text}\"" : ""));
+        Slider slider = go.GetComponent<Slider>();
+        Renderer renderer = go.GetComponent<Renderer>();
+        Toggle toggle = go.GetComponent<Toggle>();
+        AudioSource audio = go.GetComponent<AudioSource>();
+        Debug.Log($"{indent}{go.name} [{(go.activeSelf ? "active" : "inactive")}] pos={t.position} tag={go.tag}"
+            + (text != null ? $" text=\"{text.text}\"" : "")
+            + (slider != null ? $" value={slider.value.ToString("0.##", CultureInfo.InvariantCulture)}" : "")
+            + (renderer?.sharedMaterial != null ? $" material=\"{renderer.sharedMaterial.name}\"" : "")
+            + (renderer?.sharedMaterial?.mainTexture != null ? $" texture=\"{renderer.sharedMaterial.mainTexture.name}\"" : "")
+            + (toggle != null ? (toggle.isOn ? " toggle=on" : " toggle=off") : "")
+            + (audio != null ? (audio.isPlaying ? " audio=playing" : " audio=stopped") + (audio.mute ? " muted" : "") : ""));
         for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), indent + "  ");
     }
 }

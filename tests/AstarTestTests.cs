@@ -35,6 +35,8 @@ public class AstarTestTests
     {
         Start();
         Transform w = Walkers[0];
+        // Alone, so that no other copy's controller stands in its way.
+        foreach (Transform other in Walkers.Skip(1)) other.gameObject.SetActive(false);
         Vector3 start = w.position;
         Play.Do("wait 1");
         Assert.InRange(w.eulerAngles.y, 9.9f, 10.3f);

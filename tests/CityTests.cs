@@ -248,14 +248,17 @@ public class CityTests
         Assert.True(Play.Find("Canvas/SettingPanel").activeSelf);
         AudioSource music = Play.Get<AudioSource>("AudioManager");
         Assert.True(music.isPlaying);
-        Play.Do("send SettingPanel OnAudioToggle false");
+        Play.Do("send audioToggle set_isOn false");
         Assert.False(music.isPlaying);
-        Assert.Contains("[phone] vibrates", Play.Do("send SettingPanel OnShakeToggle false", "send SettingPanel OnShakeToggle true"));
+        Assert.Contains("[phone] vibrates", Play.Do("send ShakeToggle set_isOn false", "send ShakeToggle set_isOn true"));
         string json = File.ReadAllText(Path.Combine(data, "Json.json"));
         Assert.Contains("\"save_isAudio\":false", json);
         Assert.Contains("\"save_isShake\":true", json);
         Play.Do("send SettingPanel OnColsePanelButton");
         Assert.False(Play.Find("Canvas/SettingPanel").activeSelf);
+        Play.Start("MainScene", data: data);
+        Play.Do("wait 0.1");
+        Assert.False(Play.Get<AudioSource>("AudioManager").isPlaying);
     }
 
     [Fact]
@@ -318,6 +321,39 @@ public class CityTests
         Play.Do("send StartPanel OnStartGameButton", "stick 90", "wait 3");
         Assert.All(Play.Children(Waimai.childsStore),
             f => Assert.InRange(Vector3.Distance(f.position, Waimai.transform.position), 0f, 8f));
+    }
+
+    [Fact]
+    public void BonusFollowersRunAmongTakenOnesWithoutErrors()
+    {
+        Play.Start("MainScene", ads: 1, seed: 7);
+        Play.Do("wait 0.1", "send GoManager OnAdButton");
+        StartRound();
+        Assert.DoesNotContain("[error]", Play.Do("stick 45", "wait 10", "stick 90", "wait 10"));
+        Assert.True(Waimai.takeCount > 11);
+    }
+
+    [Fact]
+    public void ThePlayerSlidesAroundARivalAndRunsThroughItsOwnFollowers()
+    {
+        Play.Start("MainScene");
+        StartRound();
+        EnemyAI_Control rival = Play.Find("EnemyList").transform.GetChild(0).GetComponent<EnemyAI_Control>();
+        rival.GetComponent<Pathfinding.AIPath>().enabled = false;
+        rival.takeCount = Waimai.takeCount = 2;
+        Vector3 from = Waimai.transform.position;
+        rival.transform.position = from + new Vector3(1.5f, 0, 0.3f);
+        Play.Do("stick 90", "wait 1");
+        Assert.True(Waimai.transform.position.x - from.x > 4);
+        Assert.Equal(from + new Vector3(1.5f, 0, 0.3f), rival.transform.position);
+
+        Pedestrian_Control follower = PasserByAhead();
+        Play.Do("wait 0.2");
+        Assert.Equal(Waimai.transform, follower.lead_Transform);
+        follower.transform.position = Waimai.transform.position + Waimai.transform.forward * 1.2f;
+        from = Waimai.transform.position;
+        Play.Do("wait 0.5");
+        Assert.True(Vector3.Distance(from, Waimai.transform.position) > 2.5f);
     }
 
     [Fact]

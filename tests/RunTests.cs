@@ -51,7 +51,7 @@ public class RunTests
         Assert.False(Play.Find("Canvas/mainPanel/lockImg").activeSelf);
 
         Transform headParent = Play.Find("player/Bip001/headParent").transform;
-        Play.Do("send manager skinToggleClick true", "send manager setPlayerSkin -1", "wait 0.02");
+        Play.Do("send skinToggle set_isOn true", "send manager setPlayerSkin -1", "wait 0.02");
         Assert.Equal("head_13(Clone)", headParent.GetChild(0).name);
         Play.Do("send manager setPlayerSkin 1", "wait 0.02");
         Assert.Equal(0, headParent.childCount);
@@ -178,7 +178,8 @@ public class RunTests
         EnemyControl enemy = GrabbedByAnEnemy();
         Image bar = Play.Get<Image>("Canvas/stuggleImg");
         Assert.Equal(0.7f - 0.08f, bar.fillAmount, 2);
-        for (int i = 0; i < 12 && bar.gameObject.activeSelf; i++) Play.Do("tap", "wait 0.1");
+        // Taps at once free the player while it is still being lifted, turned, off the ground.
+        for (int i = 0; i < 12 && bar.gameObject.activeSelf; i++) Play.Do("tap", "wait 0.02");
         Assert.False(bar.gameObject.activeSelf);
         Play.Do("wait 0.02");
         Assert.NotEqual(enemy.transform, Player.transform.parent);
@@ -186,6 +187,9 @@ public class RunTests
         Play.Do("wait 1.6");
         Assert.Equal("你已逃脱！", Play.Get<Text>("Canvas/hint/Text").text);
         Assert.True(Player.isRun && Player.etc.enabled);
+        Play.Do("wait 0.5");
+        Assert.Equal(0, Player.transform.position.y, 0.05);
+        Assert.False(Play.Find("Canvas/failPanel").activeSelf);
     }
 
     [Fact]

@@ -145,7 +145,9 @@ public static class CityScene
         Setting_UI setting = Scenes.Add<Setting_UI>("SettingPanel", canvas, active: false);
         setting.bgAudioSoure = music;
         setting.audioToggle = Scenes.Add<Toggle>("audioToggle", setting.transform);
+        setting.audioToggle.onValueChanged.AddListener(setting.OnAudioToggle);
         setting.ShakeToggle = Scenes.Add<Toggle>("ShakeToggle", setting.transform);
+        setting.ShakeToggle.onValueChanged.AddListener(setting.OnShakeToggle);
         setting.music1 = Scenes.Obj("music1", setting.transform);
         setting.music2 = Scenes.Obj("music2", setting.transform);
 
@@ -196,6 +198,7 @@ public static class CityScene
         for (int i = 0; i < 10; i++)
         {
             GameObject f = Scenes.Obj("Follower" + i, bonus.transform, new Vector3(i % 5 - 2, 0, -2 - i / 5), tag: "Player");
+            f.layer = 11;  // 与玩家游戏中带走的小弟同层（游戏中玩家层 10 + 1）
             Pedestrian_Control fpc = f.AddComponent<Pedestrian_Control>();
             fpc.character = Scenes.Body(f.transform, start.skinMaterialArr[0]).transform;
             Character(f);

@@ -156,8 +156,10 @@ public static class RunScene
         ui.inputField = Scenes.Add<InputField>("inputField", main.transform);
         ui.nameText = Scenes.Label("nameText", main.transform);
         ui.colorToggle = Scenes.Add<Toggle>("colorToggle", main.transform);
+        ui.colorToggle.onValueChanged.AddListener(ui.colorToggleClick);
         ui.skinToggle = Scenes.Add<Toggle>("skinToggle", main.transform);
         ui.skinToggle.isOn = false;
+        ui.skinToggle.onValueChanged.AddListener(ui.skinToggleClick);
         ui.lockImg = Scenes.Obj("lockImg", main.transform, active: false);
     }
 }

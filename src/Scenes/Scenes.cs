@@ -14,6 +14,9 @@ public static class Scenes
         SceneManager.Register("play", RunScene.Build);
         SceneManager.Register("MainScene", CityScene.Build);
         SceneManager.Register("AstarTest", AstarTestScene.Build);
+        // 层碰撞矩阵：每个领头（玩家 8、10，敌人 14 到 30 的偶数层）与自己的小弟（领头层 + 1）互不碰撞
+        foreach (int lead in new[] { 8, 10, 14, 16, 18, 20, 22, 24, 26, 28, 30 })
+            Physics.IgnoreLayerCollision(lead, lead + 1);
         Engine.Build(() =>
         {
             RunScene.Assets();

@@ -1,5 +1,6 @@
-// Stand-in for the engine's plain physics: box and capsule colliders as boxes, a CharacterController
-// that stops at solid colliders, rigidbodies with gravity that rest on box tops, triggers and raycasts.
+// Stand-in for the engine's plain physics: colliders bounded by the box that holds their turned shape, a
+// CharacterController that stops at solid colliders and slides around other controllers, rigidbodies
+// with gravity that rest on box tops, triggers and raycasts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,8 +22,23 @@ namespace UnityEngine
 
         protected virtual Vector3 Size => Vector3.one;
 
+        /// <summary>Half the size, along the world axes, of the box that holds the turned shape.</summary>
+        protected virtual Vector3 Extents(Quaternion rotation, Vector3 scale)
+        {
+            Vector3 half = Vector3.Scale(scale, Size) / 2;
+            return Abs(rotation * new Vector3(half.x, 0, 0)) + Abs(rotation * new Vector3(0, half.y, 0)) + Abs(rotation * new Vector3(0, 0, half.z));
+        }
+
+        /// <summary>Extents of an upright capsule turned by rotation: its axis segment grown by the radius.</summary>
+        internal static Vector3 CapsuleExtents(Quaternion rotation, Vector3 scale, float radius, float height)
+        {
+            float r = radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.z));
+            float half = Math.Max(height * Math.Abs(scale.y) / 2, r);
+            return Abs(rotation * new Vector3(0, half - r, 0)) + new Vector3(r, r, r);
+        }
+
         public Bounds bounds =>
-            new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(transform.lossyScale, Size)));
+            new Bounds(transform.TransformPoint(center), Extents(transform.rotation, transform.lossyScale) * 2);
 
         static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
 
@@ -40,7 +56,7 @@ namespace UnityEngine
     public class CapsuleCollider : Collider
     {
         public float radius = 0.5f, height = 2f;
-        protected override Vector3 Size => new Vector3(radius * 2, height, radius * 2);
+        protected override Vector3 Extents(Quaternion rotation, Vector3 scale) => CapsuleExtents(rotation, scale, radius, height);
     }
 
     public class ControllerColliderHit
@@ -53,16 +69,30 @@ namespace UnityEngine
     public class CharacterController : Collider
     {
         public float radius = 0.5f, height = 2f;
-        protected override Vector3 Size => new Vector3(radius * 2, height, radius * 2);
+        protected override Vector3 Extents(Quaternion rotation, Vector3 scale) => CapsuleExtents(rotation, scale, radius, height);
 
         /// <summary>Moves by motion unless that runs into a solid collider (then slides along x or z);
-        /// every collider touched is sent to OnControllerColliderHit.</summary>
+        /// another controller is a capsule: the part of the move toward its centre is dropped and the
+        /// rest slides around it. Every collider touched is sent to OnControllerColliderHit.</summary>
         public void Move(Vector3 motion)
         {
             if (!Live || motion.magnitude < 1e-7f) return;
             var hits = new List<Collider>();
             Bounds now = bounds, reach = Physics.Grow(now, motion.magnitude);
-            List<Collider> near = Physics.Near(reach).FindAll(c => c != this && !c.isTrigger && Physics.Overlap(reach, c.cached) && c.Live && !c.transform.IsChildOf(transform));
+            List<Collider> near = Physics.Near(reach).FindAll(c => c != this && !c.isTrigger && Physics.Overlap(reach, c.cached) && c.Live && !c.transform.IsChildOf(transform)
+                && !Physics.ignoredLayers.Contains((Math.Min(c.gameObject.layer, gameObject.layer), Math.Max(c.gameObject.layer, gameObject.layer))));
+            foreach (Collider c in near)
+            {
+                if (c is not CharacterController) continue;
+                Bounds b = c.bounds;
+                Vector3 apart = b.center - now.center - motion;
+                apart.y = 0;
+                if (apart.magnitude >= now.extents.x + b.extents.x || now.min.y + motion.y >= b.max.y || now.max.y + motion.y <= b.min.y) continue;
+                hits.Add(c);
+                Vector3 toward = new Vector3(b.center.x - now.center.x, 0, b.center.z - now.center.z).normalized;
+                motion -= toward * Math.Max(0, Vector3.Dot(motion, toward));
+            }
+            near.RemoveAll(c => c is CharacterController);
             if (!TryMove(now, motion, near, hits) && !TryMove(now, new Vector3(motion.x, 0, 0), near, hits))
                 TryMove(now, new Vector3(0, 0, motion.z), near, hits);
             foreach (Collider c in hits.Distinct())
@@ -109,19 +139,21 @@ namespace UnityEngine
             velocity += new Vector3(0, -9.81f * dt, 0);
             velocity *= Math.Max(0, 1 - drag * dt);
             Collider own = GetComponent<Collider>();
-            float bottom = own != null && own.Live ? own.bounds.min.y : transform.position.y;
+            Bounds body = own != null && own.Live ? own.bounds : new Bounds(transform.position, Vector3.zero);
+            float bottom = body.min.y;
             Vector3 p = transform.position;
             float drop = velocity.y * dt;
             if (velocity.y <= 0)
             {
-                // Rests on the highest solid box top that the fall would pass.
+                // Rests on the highest solid box top that the fall would pass, or is pushed up onto
+                // one whose top it overlaps.
                 Vector3 c = new Vector3(p.x + velocity.x * dt, 0, p.z + velocity.z * dt);
                 foreach (Collider s in Collider.all)
                 {
                     if (s is not BoxCollider || s.isTrigger || !s.Live || s.transform.IsChildOf(transform)) continue;
                     Bounds b = s.bounds;
                     if (c.x < b.min.x || c.x > b.max.x || c.z < b.min.z || c.z > b.max.z) continue;
-                    if (b.max.y <= bottom + 0.05f && b.max.y >= bottom + drop - 1e-4f)
+                    if (b.max.y <= Math.Max(bottom + 0.05f, body.max.y) && b.max.y >= bottom + drop - 1e-4f)
                     {
                         drop = b.max.y - bottom;
                         velocity.y = 0;
@@ -147,7 +179,12 @@ namespace UnityEngine
         static readonly List<Collider> large = new List<Collider>();
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        internal static void Reset() { touching.Clear(); grid.Clear(); large.Clear(); }
+        internal static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        internal static void Reset() { touching.Clear(); grid.Clear(); large.Clear(); ignoredLayers.Clear(); }
+
+        /// <summary>The project's layer collision matrix: a controller passes through colliders on a layer set apart from its own.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
 
         internal static bool Overlap(Bounds a, Bounds b)
         {

@@ -1,4 +1,14 @@
-// Stand-in for the engine's UI components, as the scripts use them.
+// Stand-in for the engine's UI components, as the scripts use them, and the event a toggle raises.
+namespace UnityEngine.Events
+{
+    public class UnityEvent<T0>
+    {
+        event System.Action<T0> listeners;
+        public void AddListener(System.Action<T0> call) => listeners += call;
+        public void Invoke(T0 arg) => listeners?.Invoke(arg);
+    }
+}
+
 namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
@@ -20,7 +30,20 @@ namespace UnityEngine.UI
 
     public class Toggle : MonoBehaviour
     {
-        public bool isOn { get; set; } = true;
+        bool on = true;
+        public Events.UnityEvent<bool> onValueChanged = new Events.UnityEvent<bool>();
+
+        /// <summary>A change raises onValueChanged with the new value.</summary>
+        public bool isOn
+        {
+            get => on;
+            set
+            {
+                if (on == value) return;
+                on = value;
+                onValueChanged.Invoke(value);
+            }
+        }
     }
 
     public class InputField : MonoBehaviour
