@@ -1,6 +1,6 @@
 // Stand-in for the engine's plain physics: colliders bounded by the box that holds their turned shape, a
-// CharacterController that stops at solid colliders and slides around other controllers, rigidbodies
-// with gravity that rest on box tops, triggers and raycasts.
+// CharacterController that stops at solid colliders and slides around other controllers (but for layers
+// the collision matrix sets apart), rigidbodies with gravity that rest on box tops, triggers and raycasts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -80,7 +80,7 @@ namespace UnityEngine
             var hits = new List<Collider>();
             Bounds now = bounds, reach = Physics.Grow(now, motion.magnitude);
             List<Collider> near = Physics.Near(reach).FindAll(c => c != this && !c.isTrigger && Physics.Overlap(reach, c.cached) && c.Live && !c.transform.IsChildOf(transform)
-                && !Physics.ignoredLayers.Contains((Math.Min(c.gameObject.layer, gameObject.layer), Math.Max(c.gameObject.layer, gameObject.layer))));
+                && !Physics.ignoredLayers.Contains(Physics.LayerPair(c.gameObject.layer, gameObject.layer)));
             foreach (Collider c in near)
             {
                 if (c is not CharacterController) continue;
@@ -184,7 +184,9 @@ namespace UnityEngine
         internal static void Reset() { touching.Clear(); grid.Clear(); large.Clear(); ignoredLayers.Clear(); }
 
         /// <summary>The project's layer collision matrix: a controller passes through colliders on a layer set apart from its own.</summary>
-        public static void IgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+        public static void IgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Add(LayerPair(layer1, layer2));
+
+        internal static (int, int) LayerPair(int a, int b) => (Math.Min(a, b), Math.Max(a, b));
 
         internal static bool Overlap(Bounds a, Bounds b)
         {
