@@ -13,6 +13,13 @@ public class AstarTestTests
         Play.Do("wait 0.02");
     }
 
+    /// <summary>Starts with every copy standing still, so that none walks under the pointer.</summary>
+    static void StartWithWalkersStill()
+    {
+        Start();
+        foreach (Transform w in Walkers) w.GetComponent<Move>().enabled = false;
+    }
+
     [Fact]
     public void AstarMovePutsHundredFiftyCopiesOnAGrid()
     {
@@ -76,8 +83,7 @@ public class AstarTestTests
     [Fact]
     public void PlacingAndRemovingUpdatesTheGraph()
     {
-        Start();
-        foreach (Transform w in Walkers) w.GetComponent<Move>().enabled = false;
+        StartWithWalkersStill();
         Play.Get<RecastTileUpdateHandler>("A*").enabled = false;
         Vector3 point = PointAtGround();
         string printed = Play.Do("key p", "wait 0.02");
@@ -102,8 +108,7 @@ public class AstarTestTests
     [Fact]
     public void ABlockAnnouncesItsOwnBoundsToTheGraphOnStartAndDestroy()
     {
-        Start();
-        foreach (Transform w in Walkers) w.GetComponent<Move>().enabled = false;
+        StartWithWalkersStill();
         Play.Get<ObjectPlacer>("ObjectPlacer").issueGUOs = false;
         Vector3 point = PointAtGround();
         string printed = Play.Do("key p", "wait 0.04");

@@ -13,6 +13,8 @@ public class CityTests
     static int PlayerCapNum => (int)typeof(StartPanel).GetField("playerCapNum", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(StartPanel._instance);
     static string Text(string path) => Play.Get<Text>(path).text;
 
+    static EnemyAI_Control Rival(int index) => Play.Find("EnemyList").transform.GetChild(index).GetComponent<EnemyAI_Control>();
+
     static void StartRound() => Play.Do("wait 0.1", "send StartPanel OnStartGameButton", "wait 0.7");
 
     /// <summary>A free passer-by put just ahead of Waimai, walking the same way.</summary>
@@ -167,7 +169,7 @@ public class CityTests
     {
         Play.Start("MainScene");
         StartRound();
-        EnemyAI_Control rival = Play.Find("EnemyList").transform.GetChild(3).GetComponent<EnemyAI_Control>();
+        EnemyAI_Control rival = Rival(3);
         rival.takeCount = 7;
         Go.TakeCountSort();
         Assert.Equal(rival.enemyName, Text("Canvas/PlayingPanel/RankPanel/Rank1/name"));
@@ -182,7 +184,7 @@ public class CityTests
         string data = Play.Start("MainScene");
         StartRound();
         Waimai.takeCount = 3;
-        Play.Find("EnemyList").transform.GetChild(0).GetComponent<EnemyAI_Control>().isEnemyBeing = false;
+        Rival(0).isEnemyBeing = false;
         Play.Do("wait 119");
         Assert.False(Play.Find("Canvas/GameOverPanel").activeSelf);
         Play.Do("wait 1.5");
@@ -210,7 +212,7 @@ public class CityTests
     {
         Play.Start("MainScene");
         StartRound();
-        EnemyAI_Control rival = Play.Find("EnemyList").transform.GetChild(0).GetComponent<EnemyAI_Control>();
+        EnemyAI_Control rival = Rival(0);
         rival.takeCount = 4;
         rival.transform.position = Waimai.transform.position + new Vector3(1.2f, 0, 0);
         rival.transform.LookAt(Waimai.transform.position);
@@ -338,7 +340,7 @@ public class CityTests
     {
         Play.Start("MainScene");
         StartRound();
-        EnemyAI_Control rival = Play.Find("EnemyList").transform.GetChild(0).GetComponent<EnemyAI_Control>();
+        EnemyAI_Control rival = Rival(0);
         rival.GetComponent<Pathfinding.AIPath>().enabled = false;
         rival.takeCount = Waimai.takeCount = 2;
         Vector3 from = Waimai.transform.position;
