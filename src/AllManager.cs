@@ -76,7 +76,7 @@ public static class AllManager
     public static int capGetCount = 0;   //  帽子解锁次数统计
 
     /// <summary>
-    /// Day of the month only, so two visits a month apart on the same day count as the same day.
+    /// Days since 1 January of year 1, so each date counts as its own day.
     /// </summary>
     public static int day;//指定某一天计算解锁次数
 }

@@ -422,9 +422,7 @@ public class EnemyControl : MonoBehaviour
     /// </summary>
     public void ThrowComplete()
     {
-        // An "enemy(Clone)" child also passes this check when terget is null, and the next line
-        // would then throw.
-        if ((terget != null && transform.childCount >= 3) || transform.Find("enemy(Clone)") != null)
+        if (terget != null && (transform.childCount >= 3 || transform.Find("enemy(Clone)") != null))
         {
             Debug.Log("抱起人物异常");
             if (terget.GetComponent<Rigidbody>() == null)

@@ -25,7 +25,7 @@ public class FollowLead : MonoBehaviour
 
             // The first child must carry Pedestrian_Control.
             transform.LookAt(transform.GetChild(0).GetComponent<Pedestrian_Control>().lead_Transform);
-            transform.Translate(transform.forward * Time.deltaTime * 6f);
+            transform.Translate(transform.forward * Time.deltaTime * 6f, Space.World);
         }
         //如果是玩家
         else if (gameObject.name == "Players")
@@ -44,7 +44,7 @@ public class FollowLead : MonoBehaviour
                 {
                     // This runs once for every enemy whose childsStore is this object.
                     transform.LookAt(enemyList.transform.GetChild(i));
-                    transform.Translate(transform.forward * Time.deltaTime * 6f);
+                    transform.Translate(transform.forward * Time.deltaTime * 6f, Space.World);
                 }
             }
         }

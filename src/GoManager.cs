@@ -65,9 +65,9 @@ public class GoManager : MonoBehaviour
 
 
         // A new day resets the daily hat unlock count and writes it straight back.
-        if (AllManager.day != DateTime.Now.Day)
+        if (AllManager.day != (DateTime.Today - DateTime.MinValue).Days)
         {
-            AllManager.day = DateTime.Now.Day;
+            AllManager.day = (DateTime.Today - DateTime.MinValue).Days;
             AllManager.capGetCount = 0;
             SaveJson();
             print("新的一天又开始了");

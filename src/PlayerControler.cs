@@ -84,8 +84,7 @@ public class PlayerControler : MonoBehaviour
                 terget.transform.SetParent(UIControler.instence.enemys.transform);
                 Rigidbody rig = terget.gameObject.AddComponent<Rigidbody>();
                 rig.constraints = RigidbodyConstraints.FreezeRotationX;
-                // This assignment replaces the one above, so only Z rotation ends up frozen.
-                rig.constraints = RigidbodyConstraints.FreezeRotationZ;
+                rig.constraints |= RigidbodyConstraints.FreezeRotationZ;
                 terget.transform.GetComponent<CapsuleCollider>().enabled = true;
 
                 if (transform.childCount < 3)
@@ -115,7 +114,10 @@ public class PlayerControler : MonoBehaviour
                     isTriggerClick = false;
                     isTriggerDublueClick = false;
                 }
-                isTriggerClick = true;
+                else
+                {
+                    isTriggerClick = true;
+                }
             }
         }
 

@@ -194,6 +194,7 @@ public class Player_Control : MonoBehaviour
                 // space is the asset name reloaded later from Resources/Material. A material name
                 // with no space makes IndexOf return -1 and Substring throw.
                 beforeMaterialName = hit.transform.GetComponent<MeshRenderer>().material.name;
+                Destroy(hit.transform.GetComponent<MeshRenderer>().material);
                 int splitIndex = beforeMaterialName.IndexOf(' ', 0);
                 beforeMaterialName = beforeMaterialName.Substring(0, splitIndex);
                 hit.transform.GetComponent<MeshRenderer>().material = doubleLucencyMaterial;

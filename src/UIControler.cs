@@ -152,6 +152,7 @@ public class UIControler : MonoBehaviour
         // SkinIndex holds only an unlocked colour, so the player starts with a texture it owns,
         // numbered from man1.
         int xxx = PlayerPrefs.GetInt("SkinIndex");
+        skinCount = xxx;
         PlayerControler.instence.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (xxx + 1));
 
         
@@ -536,6 +537,7 @@ public class UIControler : MonoBehaviour
             }
         }
 
+        List<string> tempnameList = new List<string>();
         for (int i = 0; i < Manager._instance.enemyPosList1.Length; i++)
         {
             GameObject go = Instantiate(enemyIns);
@@ -549,14 +551,12 @@ public class UIControler : MonoBehaviour
             // Integer Random.Range excludes its upper bound, so this picks textures man1 to man10,
             // the same ten that the colour skin indices 0 to 9 map to.
             go.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + Random.Range(1, 11));
-            // The name loop below rebuilds the list on each pass, so each enemy's name is drawn
-            // independently of the other enemies' names.
+            // The name loop below draws again while the name is already in tempnameList, so no two
+            // enemies share a name.
             bool isCon = true;
             int index = Random.Range(0, SDKManager._instance.enemyNameArray.Length);
-            List<string> tempnameList = new List<string>();
             do
             {
-                tempnameList = new List<string>();
                 isCon = true;
                 for (int j = 0; j < tempnameList.Count; j++)
                 {

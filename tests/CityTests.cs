@@ -278,10 +278,10 @@ public class CityTests
         Assert.False(AllManager.isShake);
 
         string file = Path.Combine(data, "Json.json");
-        File.WriteAllText(file, File.ReadAllText(file).Replace($"\"save_day\":{System.DateTime.Now.Day}", "\"save_day\":0"));
+        File.WriteAllText(file, File.ReadAllText(file).Replace($"\"save_day\":{(System.DateTime.Today - System.DateTime.MinValue).Days}", "\"save_day\":0"));
         Play.Start("MainScene", data: data);
         Assert.Equal(0, AllManager.capGetCount);
-        Assert.Contains($"\"save_day\":{System.DateTime.Now.Day}", File.ReadAllText(file));
+        Assert.Contains($"\"save_day\":{(System.DateTime.Today - System.DateTime.MinValue).Days}", File.ReadAllText(file));
     }
 
     [Fact]
