@@ -71,8 +71,7 @@ public static class Shell
             if (m == null) continue;
             found = true;
             object[] args = arg == null ? null : new[] { Engine.Convert(arg, m.GetParameters()[0].ParameterType) };
-            try { m.Invoke(c, args); }
-            catch (TargetInvocationException e) { Debug.LogError($"{e.InnerException.GetType().Name}: {e.InnerException.Message} {e.InnerException.StackTrace?.Split('\n')[0].Trim()}"); }
+            Engine.Call(() => m.Invoke(c, args));
         }
         if (!found) Debug.Log($"[host] no {method} on {target}");
     }

@@ -85,7 +85,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs a callback; an exception is printed like Debug.LogError and the frame goes on.</summary>
-        internal static void Call(Action action)
+        public static void Call(Action action)
         {
             try { action(); }
             catch (Exception e)
