@@ -185,7 +185,7 @@ public class AdsManager : MonoBehaviour
      //以下为官宣的回调方法，只有播放完广告才会收到回调。
     public void Invinciable(string reward) //无敌道具
     {
-        UIControler.instence.InvincivbleCall(""); 
+        UIControler.instance.InvincivbleCall(""); 
 
     }
     public void HoisitingCapacity(string reward) //提升本局容量

@@ -218,7 +218,7 @@ public class EnemyControl : MonoBehaviour
                                 if (hit.transform.tag.Equals("Player") && !player.GetComponent<PlayerControler>().isInvincible)
                                 {
                                     player.GetComponent<PlayerControler>().etc.enabled = false;
-                                    UIControler.instence.stuggleImg.SetActive(true);
+                                    UIControler.instance.stuggleImg.SetActive(true);
                                 }
                                 //挣扎
                                 ani.SetInteger("enemy3", 2);
@@ -483,7 +483,7 @@ public class EnemyControl : MonoBehaviour
         // The last enemy to be destroyed brings up the result.
         if (Manager._instance.enemyNum == 0)
         {
-            UIControler.instence.setResult();
+            UIControler.instance.setResult();
         }
     }
 

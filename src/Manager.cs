@@ -56,21 +56,21 @@ public class Manager : MonoBehaviour
             {
                 // Each ad type has its own flag, cleared on show and restored by its coroutine, so
                 // type 1 waits 80 s and type 2 waits 30 s before another interstitial.
-                if (UIControler.instence.ggVal == 1 && AdsManager.instance.isCanShowInsert_1)
+                if (UIControler.instance.ggVal == 1 && AdsManager.instance.isCanShowInsert_1)
                 {
                     Debug.Log("展示插屏广告");
                     AdsManager.instance.CommonInsertAdsShow();
                     AdsManager.instance.isCanShowInsert_1 = false;
                     StartCoroutine("ResetTimeGG1");
                 }
-                if (UIControler.instence.ggVal == 2 && AdsManager.instance.isCanShowInsert_2)
+                if (UIControler.instance.ggVal == 2 && AdsManager.instance.isCanShowInsert_2)
                 {
                     Debug.Log("展示插屏广告");
                     AdsManager.instance.CommonInsertAdsShow();
                     AdsManager.instance.isCanShowInsert_2 = false;
                     StartCoroutine("ResetTimeGG2");
                 }
-                if (UIControler.instence.ggVal == 3 && AdsManager.instance.isCanShowInsert_3)
+                if (UIControler.instance.ggVal == 3 && AdsManager.instance.isCanShowInsert_3)
                 {
                     Debug.Log("展示插屏广告");
                     AdsManager.instance.CommonInsertAdsShow();
@@ -135,7 +135,7 @@ public class Manager : MonoBehaviour
     /// </summary>
     public void setBanner()
     {
-        if (UIControler.instence.ggVal != 0)
+        if (UIControler.instance.ggVal != 0)
         {
             AdsManager.instance.BannerShow();
         }
@@ -145,7 +145,7 @@ public class Manager : MonoBehaviour
     public void setGGtype(string id)
     {
         ggType = int.Parse(id);
-        UIControler.instence.SetJlButton();
+        UIControler.instance.SetJlButton();
         Debug.Log("Unity取到参数：" + ggType);
         if (ggType == 1)
         {

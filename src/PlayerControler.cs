@@ -9,12 +9,12 @@ public class PlayerControler : MonoBehaviour
 {
     public Animator animator;
 
-    public static PlayerControler instence;
+    public static PlayerControler instance;
     private bool isEmbrace = true;
 
     void Awake()
     {
-        instence = this;
+        instance = this;
     }
 
     void Start()
@@ -55,7 +55,7 @@ public class PlayerControler : MonoBehaviour
         if(isFail)
         {
             isFail = true;
-            UIControler.instence.stuggleImg.SetActive(false);
+            UIControler.instance.stuggleImg.SetActive(false);
 
         }
         EnemyAnim(terget, new Vector3(0.769f, 2.063f, -0.643f));
@@ -81,7 +81,7 @@ public class PlayerControler : MonoBehaviour
             // its physics back and is told to run again.
             if (UnityEngine.Random.Range(1, 500) == 1)
             {
-                terget.transform.SetParent(UIControler.instence.enemys.transform);
+                terget.transform.SetParent(UIControler.instance.enemys.transform);
                 Rigidbody rig = terget.gameObject.AddComponent<Rigidbody>();
                 rig.constraints = RigidbodyConstraints.FreezeRotationX;
                 rig.constraints |= RigidbodyConstraints.FreezeRotationZ;
@@ -155,7 +155,7 @@ transform.position.y + 0.8f, transform.position.z);
         // Falling below y = -2 counts as falling off the map and opens the fail panel.
         if (transform.position.y <= -2f)
         {
-            UIControler.instence.failPanel.SetActive(true);
+            UIControler.instance.failPanel.SetActive(true);
         }
         Debug.DrawRay(v3, transform.forward * 1.2f, Color.red);
     }
@@ -325,7 +325,7 @@ transform.position.y + 0.8f, transform.position.z);
         isRun = true;
         etc.enabled = true;
         //关闭无敌
-        UIControler.instence.CloseInvincible();
+        UIControler.instance.CloseInvincible();
     }
 
     public UnityEngine.UI.Text nameLabel;

@@ -33,7 +33,7 @@ public class ResultPanel : MonoBehaviour
 
         if (UIControler.inResultPanel >= 2)
         {
-            if (UIControler.instence.ggVal == 1 && AdsManager.instance.isCanShowInsert_1)
+            if (UIControler.instance.ggVal == 1 && AdsManager.instance.isCanShowInsert_1)
             {
                 Debug.Log("展示插屏广告");
                 AdsManager.instance.CommonInsertAdsShow();
@@ -44,7 +44,7 @@ public class ResultPanel : MonoBehaviour
                 StartCoroutine("ResetTimeGG1");
             }
 
-            if (UIControler.instence.ggVal == 2 && AdsManager.instance.isCanShowInsert_2)
+            if (UIControler.instance.ggVal == 2 && AdsManager.instance.isCanShowInsert_2)
             {
                 Debug.Log("展示插屏广告");
                 AdsManager.instance.CommonInsertAdsShow();
@@ -53,7 +53,7 @@ public class ResultPanel : MonoBehaviour
                 StartCoroutine("ResetTimeGG2");
             }
 
-            if (UIControler.instence.ggVal == 3 && AdsManager.instance.isCanShowInsert_3)
+            if (UIControler.instance.ggVal == 3 && AdsManager.instance.isCanShowInsert_3)
             {
                 Debug.Log("展示插屏广告");
                 AdsManager.instance.CommonInsertAdsShow();
@@ -86,7 +86,7 @@ public class ResultPanel : MonoBehaviour
 
     private void Start()
     {
-        if (UIControler.instence.ggVal == 0)
+        if (UIControler.instance.ggVal == 0)
         {
             jlPanel.SetActive(false);
             showTheContainer.SetActive(false);

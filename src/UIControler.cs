@@ -9,7 +9,7 @@ public class UIControler : MonoBehaviour
     public CameraManager cameraManager;
     public GameObject mainPanel;
     public GameObject resultPanel;
-    public static UIControler instence;
+    public static UIControler instance;
     public Transform enemyPoint;
     public Material[] arr;
     private int skinCount;
@@ -72,7 +72,7 @@ public class UIControler : MonoBehaviour
 
     private void Awake()
     {
-        instence = this;
+        instance = this;
 
         ggVal = PlayerPrefs.GetInt("GGValSave");
         // A ggVal of 0 means rewarded ads are not used. No video is preloaded, and SetJlButton
@@ -153,7 +153,7 @@ public class UIControler : MonoBehaviour
         // numbered from man1.
         int xxx = PlayerPrefs.GetInt("SkinIndex");
         skinCount = xxx;
-        PlayerControler.instence.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (xxx + 1));
+        PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (xxx + 1));
 
         
     }
@@ -267,7 +267,7 @@ public class UIControler : MonoBehaviour
     {
         if (skinTypeNum == 1)
         {
-            var playMaterial = PlayerControler.instence.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0];
+            var playMaterial = PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0];
 
             //判定材质穿戴
             skinCount += i;
@@ -333,7 +333,7 @@ public class UIControler : MonoBehaviour
 
             }
 
-            PlayerControler.instence.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (skinCount + 1));
+            PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (skinCount + 1));
         }
         else if (skinTypeNum == 2)
         {
@@ -491,7 +491,7 @@ public class UIControler : MonoBehaviour
             Invoke("CloseInvincible", 20);
         }
         isPause = false;
-        PlayerControler.instence.setPlayerAnim();
+        PlayerControler.instance.setPlayerAnim();
 
         GameObject enemyIns = Resources.Load<GameObject>("Prefab/Player/enemy/enemy");
 
@@ -644,7 +644,7 @@ public class UIControler : MonoBehaviour
         resultPanel.SetActive(true);
         Manager._instance.isPlay = false;
         // The value 10 is passed as it stands to the animator's "isrun" parameter.
-        PlayerControler.instence.animator.SetInteger("isrun", 10);
+        PlayerControler.instance.animator.SetInteger("isrun", 10);
     }
 
     public void setSound()
