@@ -91,12 +91,12 @@ public class EnemyAI_Control : MonoBehaviour
         while (true)
         {
             bool isRep = true;
-            int tempI = Random.Range(0, 10);
-            if (tempI != playerSkinIndex)
+            int skinIndex = Random.Range(0, 10);
+            if (skinIndex != playerSkinIndex)
             {
                 for (int i = 0; i < StartPanel._instance.enemySkinIndexArr.Count; i++)
                 {
-                    if (tempI == StartPanel._instance.enemySkinIndexArr[i])
+                    if (skinIndex == StartPanel._instance.enemySkinIndexArr[i])
                     {
 
                         break;
@@ -104,17 +104,17 @@ public class EnemyAI_Control : MonoBehaviour
                     if (i == StartPanel._instance.enemySkinIndexArr.Count - 1)
                     {
                         isRep = false;
-                        Debug.Log("敌人皮肤索引" + tempI);
+                        Debug.Log("敌人皮肤索引" + skinIndex);
                     }
                 }
                 if (isRep == false)
                 {
-                    Debug.Log("敌人皮肤ID" + tempI);
-                    this.character.GetComponent<SkinnedMeshRenderer>().material = StartPanel._instance.skinMaterialArr[tempI];
-                    EnemyMaterial = StartPanel._instance.skinMaterialArr[tempI];
+                    Debug.Log("敌人皮肤ID" + skinIndex);
+                    this.character.GetComponent<SkinnedMeshRenderer>().material = StartPanel._instance.skinMaterialArr[skinIndex];
+                    EnemyMaterial = StartPanel._instance.skinMaterialArr[skinIndex];
                     // Records the chosen index in the shared list so enemies created later skip
                     // this skin.
-                    StartPanel._instance.enemySkinIndexArr.Add(tempI);
+                    StartPanel._instance.enemySkinIndexArr.Add(skinIndex);
                     isRep = true;
                     break;
                 }
@@ -287,9 +287,9 @@ public class EnemyAI_Control : MonoBehaviour
 
 
 
-        // Keeps the old leader before line 286 overwrites it. Line 325 hands it to the pedestrian
-        // script so that its SetFollow recounts the group being left.
-        Transform leadT = enemyCs.lead_Transform;
+        // Keeps the old leader before lead_Transform is overwritten below. It is handed to the
+        // pedestrian script so that its SetFollow recounts the group being left.
+        Transform oldLead = enemyCs.lead_Transform;
 
         //如果身上存在箭头销毁它
         if (enemyCs.head.GetChild(0) != null)
@@ -348,7 +348,7 @@ public class EnemyAI_Control : MonoBehaviour
 
 
         pedestrianControl.enabled = true;
-        pedestrianControl.lead_Transform = leadT;
+        pedestrianControl.lead_Transform = oldLead;
         pedestrianControl.SetFollow(pedestrianControl, eMaterial, type, lead);
         // Both flags stop this script from handling collisions and steering once the pedestrian
         // script takes over.

@@ -109,11 +109,11 @@ public class EnemyControl : MonoBehaviour
         {
             Destroy(headParent.GetChild(0).gameObject);
             // The int overload excludes the upper bound: heads head_1 to head_13 are loaded.
-            int a = Random.Range(1, 14);
-            GameObject weapon = GameObject.Instantiate(Resources.Load("head/head_" + a) as GameObject);
-            weapon.transform.SetParent(headParent);
-            weapon.transform.localPosition = Vector3.zero;
-            weapon.transform.localEulerAngles = Vector3.zero;
+            int headIndex = Random.Range(1, 14);
+            GameObject head = GameObject.Instantiate(Resources.Load("head/head_" + headIndex) as GameObject);
+            head.transform.SetParent(headParent);
+            head.transform.localPosition = Vector3.zero;
+            head.transform.localEulerAngles = Vector3.zero;
         }
 
     }
@@ -187,9 +187,9 @@ public class EnemyControl : MonoBehaviour
     void RayDetection()
     {
         RaycastHit hit;
-        Vector3 sorce = new Vector3(transform.position.x, transform.position.y + 0.8f, transform.position.z);
-        Vector3 sorce1 = new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z);
-        if (Physics.Raycast(sorce, transform.forward * 1.2f, out hit, 1))
+        Vector3 source = new Vector3(transform.position.x, transform.position.y + 0.8f, transform.position.z);
+        Vector3 edgeSource = new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z);
+        if (Physics.Raycast(source, transform.forward * 1.2f, out hit, 1))
         {
             if (hit.transform != transform)
             {
@@ -236,10 +236,10 @@ public class EnemyControl : MonoBehaviour
                 }
             }
         }
-        Debug.DrawRay(sorce, transform.forward * 1.2f, Color.red);
+        Debug.DrawRay(source, transform.forward * 1.2f, Color.red);
 
         //检测是否走到边缘
-        if (Physics.Raycast(sorce1, transform.forward * 0.3f, out hit, 1))
+        if (Physics.Raycast(edgeSource, transform.forward * 0.3f, out hit, 1))
         {
             if (hit.transform.tag.Equals("collider"))
             {
@@ -247,7 +247,7 @@ public class EnemyControl : MonoBehaviour
                 Debug.Log("碰到边缘 从新匹配位置");
             }
         }
-        Debug.DrawRay(sorce1, transform.forward * 0.3f, Color.black);
+        Debug.DrawRay(edgeSource, transform.forward * 0.3f, Color.black);
     }
 
 

@@ -123,9 +123,9 @@ public class GameOverPanel : MonoBehaviour
         StartPanel._instance.isGameOver = false;
         // Counts main scene entries in PlayerPrefs; a missing key reads as 0, so the first
         // continue stores 1.
-        int t = PlayerPrefs.GetInt("InCityMainScene");
-        t = t + 1;
-        PlayerPrefs.SetInt("InCityMainScene",t);
+        int inMainSceneTimes = PlayerPrefs.GetInt("InCityMainScene");
+        inMainSceneTimes = inMainSceneTimes + 1;
+        PlayerPrefs.SetInt("InCityMainScene",inMainSceneTimes);
         SceneManager.LoadScene("MainScene");
     }
 }

@@ -232,33 +232,33 @@ public class GoManager : MonoBehaviour
     {
         //  产生敌人
         //  生成的路人  以及对应位置坐标
-        List<string> exitName = new List<string>();
+        List<string> usedNames = new List<string>();
         // Stores indices of spawn points already used, so no two enemies share a point; this needs
         // mayPointList.Count >= enemyCount.
         List<int> mayPointIndex = new List<int>();
 
         //  玩家名字
-        exitName.Add((AllManager.playerName).ToString());
+        usedNames.Add((AllManager.playerName).ToString());
 
         for (int i = 0; i < enemyCount; i++)
         {
-            bool bl = true;
+            bool isUnique = true;
             int random = UnityEngine.Random.Range(0, AllManager.enemyNameArray.Length);
             // Redraws until the name is unused; ends only if enough distinct names remain.
             do
             {
-                bl = true;
-                for (int j = 0; j < exitName.Count; j++)
+                isUnique = true;
+                for (int j = 0; j < usedNames.Count; j++)
                 {
-                    if (exitName[j].Equals(AllManager.enemyNameArray[random]))
+                    if (usedNames[j].Equals(AllManager.enemyNameArray[random]))
                     {
-                        bl = false;
+                        isUnique = false;
                         random = UnityEngine.Random.Range(0, AllManager.enemyNameArray.Length);
                         break;
                     }
                 }
-            } while (!bl);
-            exitName.Add(AllManager.enemyNameArray[random]);
+            } while (!isUnique);
+            usedNames.Add(AllManager.enemyNameArray[random]);
 
 
 
@@ -266,17 +266,17 @@ public class GoManager : MonoBehaviour
             int randomPoint = UnityEngine.Random.Range(0, mayPointList.Count);
             do
             {
-                bl = true;
+                isUnique = true;
                 for (int j = 0; j < mayPointIndex.Count; j++)
                 {
                     if (mayPointIndex[j] == randomPoint)
                     {
-                        bl = false;
+                        isUnique = false;
                         randomPoint = UnityEngine.Random.Range(0, mayPointList.Count);
                         break;
                     }
                 }
-            } while (!bl);
+            } while (!isUnique);
             mayPointIndex.Add(randomPoint);
 
 
@@ -361,9 +361,9 @@ public class GoManager : MonoBehaviour
             }
             if (maxKey != i)
             {
-                Transform cb = playerList[i];
+                Transform swap = playerList[i];
                 playerList[i] = playerList[maxKey];
-                playerList[maxKey] = cb;
+                playerList[maxKey] = swap;
             }
         }
 
@@ -384,10 +384,10 @@ public class GoManager : MonoBehaviour
     //  创建角色特效
     public void CerateCharacterEffect(Transform target)
     {
-        GameObject cace = Instantiate(Resources.Load("CharacterEffect") as GameObject, target);
+        GameObject effect = Instantiate(Resources.Load("CharacterEffect") as GameObject, target);
         // The effect sits at a fixed height of 0.15 under the target and is removed after 4 s.
-        cace.transform.position = new Vector3(target.position.x, 0.15f, target.position.z);
-        Destroy(cace, 4f);
+        effect.transform.position = new Vector3(target.position.x, 0.15f, target.position.z);
+        Destroy(effect, 4f);
     }
 
     //  创建存储数据方法
@@ -541,14 +541,14 @@ public class GoManager : MonoBehaviour
         {
             return;
         }
-        GameObject hntiNumPanelPre = Resources.Load("hint") as GameObject;
-        GameObject hntiNumPanel = Instantiate(hntiNumPanelPre);
-        hntiNumPanel.name = hntiNumPanelPre.name;
-        hntiNumPanel.transform.GetChild(0).GetComponent<Text>().text = text;
+        GameObject hintPre = Resources.Load("hint") as GameObject;
+        GameObject hint = Instantiate(hintPre);
+        hint.name = hintPre.name;
+        hint.transform.GetChild(0).GetComponent<Text>().text = text;
         // The parent is set after Instantiate, so position and scale are reset to fit the canvas.
-        hntiNumPanel.transform.SetParent(canvas);
-        hntiNumPanel.transform.localPosition = Vector3.zero;
-        hntiNumPanel.transform.localScale = Vector3.one;
-        Destroy(hntiNumPanel, 3);
+        hint.transform.SetParent(canvas);
+        hint.transform.localPosition = Vector3.zero;
+        hint.transform.localScale = Vector3.one;
+        Destroy(hint, 3);
     }
 }

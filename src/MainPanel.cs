@@ -4,14 +4,14 @@ using UnityEngine.SceneManagement;
 
 public class MainPanel : MonoBehaviour
 {
-    int i = 0;
+    int startTimes = 0;
     public GameObject startButton;
     public ResultPanel resultPanel;
     GameObject lockImg;
 
     void Start()
     {
-        i++;
+        startTimes++;
         Invoke("MainPanelShowAd", 1.8f);
     }
     void MainPanelShowAd()

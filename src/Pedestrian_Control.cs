@@ -34,7 +34,7 @@ public class Pedestrian_Control : MonoBehaviour
     public bool isRandomTimeRotate = false;//是否正在竖直旋转
 
 
-    bool isPlayerChlid = false;
+    bool isPlayerChild = false;
 
     bool isDelay = true;
     private int followTimesInterval = 0;//跟随延迟时间
@@ -59,7 +59,7 @@ public class Pedestrian_Control : MonoBehaviour
     private void Start()
     {
         players = GameObject.Find("Followers").transform.Find("Players");
-        PlayerChlid();
+        PlayerChild();
     }
 
     void LateUpdate()
@@ -71,17 +71,17 @@ public class Pedestrian_Control : MonoBehaviour
 
         // A follower that starts as a child of the player stays still, with its controller off,
         // until the player first moves. Only then does it begin following.
-        if (isPlayerChlid && GameObject.Find("Waimai").GetComponent<Player_Control>().moveSpeed != 0)
+        if (isPlayerChild && GameObject.Find("Waimai").GetComponent<Player_Control>().moveSpeed != 0)
         {
             characterController.enabled = true;
             moveSpeed = 6;
-            isPlayerChlid = false;
+            isPlayerChild = false;
         }
 
     }
 
     //角色作为玩家的子节点
-    void PlayerChlid()
+    void PlayerChild()
     {
         // Only objects already tagged Player at start are attached this way. Others join a leader
         // through SetFollow.
@@ -97,7 +97,7 @@ public class Pedestrian_Control : MonoBehaviour
             character.GetComponent<SkinnedMeshRenderer>().material = playerTransform.GetChild(0).GetComponent<SkinnedMeshRenderer>().material;
             pedestrianMaterial = playerTransform.GetChild(0).GetComponent<SkinnedMeshRenderer>().material;
             characterController.enabled = false;
-            isPlayerChlid = true;
+            isPlayerChild = true;
             GoManager._instance.CerateCharacterEffect(this.transform);
 
         }
@@ -107,7 +107,7 @@ public class Pedestrian_Control : MonoBehaviour
     private void OnControllerColliderHit(ControllerColliderHit o)
     {
         //撞到路人
-        if (lead_Transform != null && isPlayerChlid == false && isDelay == true)
+        if (lead_Transform != null && isPlayerChild == false && isDelay == true)
         {
             if (o.transform.GetComponent<Pedestrian_Control>() != null)
             {
@@ -252,7 +252,7 @@ public class Pedestrian_Control : MonoBehaviour
     {
         // Followers chase the leader. Passers-by with no leader, and player children that have not
         // started moving yet, wander with obstacle avoidance instead.
-        if (this.lead_Transform != null && isPlayerChlid == false)
+        if (this.lead_Transform != null && isPlayerChild == false)
         {
             if (Vector3.Distance(this.transform.position, lead_Transform.position) < 1.5f)  //当距离小于某个值得时候停止移动
             {

@@ -102,7 +102,7 @@ public class PlayerControler : MonoBehaviour
             {
                 // Set by IsDoubleHit when a second tap comes within 40 frames of the first, so
                 // that tap throws instead of registering a new tap.
-                if (isTriggerDublueClick)
+                if (isTriggerDoubleClick)
                 {
                     clickTimer = 0;
 
@@ -112,7 +112,7 @@ public class PlayerControler : MonoBehaviour
                     animator.SetInteger("isrun2", 1);
                     Invoke("ThrowComplete", 0.2f);
                     isTriggerClick = false;
-                    isTriggerDublueClick = false;
+                    isTriggerDoubleClick = false;
                 }
                 else
                 {
@@ -123,11 +123,11 @@ public class PlayerControler : MonoBehaviour
 
         //射线检测法实现抓取角色
         RaycastHit hit;
-        Vector3 v3 = new Vector3(transform.position.x,
+        Vector3 source = new Vector3(transform.position.x,
 transform.position.y + 0.8f, transform.position.z);
         // The ray starts 0.8 units above the feet and reaches 1 unit ahead; the 1.2 scale only
         // changes the direction length, not the reach.
-        if (Physics.Raycast(v3, transform.forward * 1.2f, out hit, 1.0f))
+        if (Physics.Raycast(source, transform.forward * 1.2f, out hit, 1.0f))
         {
             if (hit.transform.tag.Equals("enemy"))
             {
@@ -157,7 +157,7 @@ transform.position.y + 0.8f, transform.position.z);
         {
             UIControler.instance.failPanel.SetActive(true);
         }
-        Debug.DrawRay(v3, transform.forward * 1.2f, Color.red);
+        Debug.DrawRay(source, transform.forward * 1.2f, Color.red);
     }
 
     /// <summary>
@@ -265,7 +265,7 @@ transform.position.y + 0.8f, transform.position.z);
 
     [HideInInspector]
     bool isTriggerClick;
-    bool isTriggerDublueClick;
+    bool isTriggerDoubleClick;
 
     int clickTimer;
 
@@ -276,13 +276,13 @@ transform.position.y + 0.8f, transform.position.z);
         clickTimer++;
         if (clickTimer < 40)
         {
-            isTriggerDublueClick = true;
+            isTriggerDoubleClick = true;
         }
         else if (clickTimer >= 40)
         {
             clickTimer = 0;
             isTriggerClick = false;
-            isTriggerDublueClick = false;
+            isTriggerDoubleClick = false;
 
         }
     }

@@ -155,7 +155,7 @@ public class Player_Control : MonoBehaviour
     {
         Move();
 
-        PerspectiveBuliding();
+        PerspectiveBuilding();
     }
 
     /// <summary>
@@ -172,7 +172,7 @@ public class Player_Control : MonoBehaviour
     /// <summary>
     /// 射线检测建筑
     /// </summary>
-    void PerspectiveBuliding()
+    void PerspectiveBuilding()
     {
         RaycastHit hit;
         // The ray starts one camera-to-point offset behind the camera and aims at the point, so
@@ -257,9 +257,9 @@ public class Player_Control : MonoBehaviour
                             {
                                 return;
                             }
-                            EnemyAI_Control pc2 = pc.lead_Transform.GetComponent<EnemyAI_Control>();
+                            EnemyAI_Control enemyLead = pc.lead_Transform.GetComponent<EnemyAI_Control>();
                             //若编号小于玩家编号
-                            if (pc2.takeCount < takeCount)
+                            if (enemyLead.takeCount < takeCount)
                             {
 
                                 pc.SetFollow(pc, playerMaterial, characterType, lead_Transform);
@@ -271,7 +271,7 @@ public class Player_Control : MonoBehaviour
                             {
 
                                 Player_Control pc1 = transform.GetComponent<Player_Control>();
-                                SetFollow(pc1, pc2.EnemyMaterial, pc2.characterType, pc2.transform);
+                                SetFollow(pc1, enemyLead.EnemyMaterial, enemyLead.characterType, enemyLead.transform);
                             }
                         }
                         // Any object with Pedestrian_Control ends here, so the rival-leader check
@@ -321,7 +321,7 @@ public class Player_Control : MonoBehaviour
     public void SetFollow(Player_Control playerCs, Material pMaterial, CharacterType type, Transform lead)
     {
         //取当前角色的领导者
-        Transform ss = playerCs.lead_Transform;
+        Transform oldLead = playerCs.lead_Transform;
 
         //删除当前角色头顶的小怪兽
         Destroy(head.GetChild(0).gameObject);
@@ -364,7 +364,7 @@ public class Player_Control : MonoBehaviour
         //玩家还原成NPC
         Pedestrian_Control p = playerCs.GetComponent<Pedestrian_Control>();
         p.enabled = true;
-        p.lead_Transform = ss;
+        p.lead_Transform = oldLead;
         p.SetFollow(p, pMaterial, type, lead);
         isPlayerBeing = false;
         playerCs.enabled = false;

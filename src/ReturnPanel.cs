@@ -19,9 +19,9 @@ public class ReturnPanel : MonoBehaviour
 			Manager._instance.InterstitialPlay(1);
 		}
 		// Counts returns in PlayerPrefs, starting from 0 when the key is absent.
-		int t = PlayerPrefs.GetInt("InRunMainScene");
-		t = t + 1;
-		PlayerPrefs.SetInt ("InRunMainScene",t);
+		int inMainSceneTimes = PlayerPrefs.GetInt("InRunMainScene");
+		inMainSceneTimes = inMainSceneTimes + 1;
+		PlayerPrefs.SetInt ("InRunMainScene",inMainSceneTimes);
         SceneManager.LoadScene(1);
     }
 }

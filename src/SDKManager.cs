@@ -158,10 +158,10 @@ public class SDKManager : MonoBehaviour
             {
                 // The panel is created on first use and keeps the prefab's name, so
                 // Find("ReturnPanel") locates it later.
-                GameObject g = Resources.Load("UI/ReturnPanel") as GameObject;
-                GameObject g2 = Instantiate(g, canvas);
+                GameObject returnPanelPre = Resources.Load("UI/ReturnPanel") as GameObject;
+                GameObject returnPanel = Instantiate(returnPanelPre, canvas);
 
-                g2.name = g.name;
+                returnPanel.name = returnPanelPre.name;
             }
         }
     }

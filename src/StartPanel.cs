@@ -102,9 +102,9 @@ public class StartPanel : MonoBehaviour
 
         enemySkinIndexArr.Clear();
         //添加玩家自己的演示
-        int playerSkinN = PlayerPrefs.GetInt("SkinMaterIndex");
-        Debug.Log("玩家皮肤ID"+playerSkinN);
-        enemySkinIndexArr.Add(playerSkinN);
+        int playerSkinIndex = PlayerPrefs.GetInt("SkinMaterIndex");
+        Debug.Log("玩家皮肤ID"+playerSkinIndex);
+        enemySkinIndexArr.Add(playerSkinIndex);
 
         // A locked selection stops the start, but the skin list has already been rebuilt.
         if (lockimg.gameObject.activeInHierarchy)

@@ -553,21 +553,21 @@ public class UIControler : MonoBehaviour
             go.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + Random.Range(1, 11));
             // The name loop below draws again while the name is already in tempnameList, so no two
             // enemies share a name.
-            bool isCon = true;
+            bool isUnique = true;
             int index = Random.Range(0, SDKManager._instance.enemyNameArray.Length);
             do
             {
-                isCon = true;
+                isUnique = true;
                 for (int j = 0; j < tempnameList.Count; j++)
                 {
                     if (tempnameList[j].Equals(SDKManager._instance.enemyNameArray[index]))
                     {
-                        isCon = false;
+                        isUnique = false;
                         index = Random.Range(0, SDKManager._instance.enemyNameArray.Length);
                         break;
                     }
                 }
-            } while (!isCon);
+            } while (!isUnique);
             tempnameList.Add(SDKManager._instance.enemyNameArray[index]);
             con.nameLabel.text = SDKManager._instance.enemyNameArray[index];
 
