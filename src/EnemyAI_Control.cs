@@ -193,9 +193,8 @@ public class EnemyAI_Control : MonoBehaviour
                                 //击中玩家，发送者玩家跟随数大于接受者时，反转跟随者
                                 else if (o.transform.GetComponent<Pedestrian_Control>().lead_Transform.GetComponent<Player_Control>().takeCount > this.takeCount && this.takeCount <= 1)
                                 {
-                                    EnemyAI_Control ceo = this.transform.GetComponent<EnemyAI_Control>();
                                     Pedestrian_Control pc = o.transform.GetComponent<Pedestrian_Control>();
-                                    ceo.SetFollow(ceo, pc.pedestrianMaterial, pc.characterType, pc.lead_Transform);
+                                    SetFollow(this, pc.pedestrianMaterial, pc.characterType, pc.lead_Transform);
                                     GoManager._instance.CerateCharacterEffect(this.transform);
                                     // A converted enemy no longer needs its indicator arrow in the
                                     // shared list.
@@ -217,9 +216,8 @@ public class EnemyAI_Control : MonoBehaviour
                                 //击中敌人，发送者跟随数大于接受者时，反转跟随者
                                 else if (o.transform.GetComponent<Pedestrian_Control>().lead_Transform.GetComponent<EnemyAI_Control>().takeCount >= this.takeCount && this.takeCount <= 1)
                                 {
-                                    EnemyAI_Control ceo = this.transform.GetComponent<EnemyAI_Control>();
                                     Pedestrian_Control pc = o.transform.GetComponent<Pedestrian_Control>();
-                                    ceo.SetFollow(ceo, pc.pedestrianMaterial, pc.characterType, pc.lead_Transform);
+                                    SetFollow(this, pc.pedestrianMaterial, pc.characterType, pc.lead_Transform);
                                     GoManager._instance.CerateCharacterEffect(this.transform);
                                     StartPanel._instance.arrIndicationArr.Remove(arrowIndication);
                                 }

@@ -256,10 +256,9 @@ public class EnemyControl : MonoBehaviour
         Debug.Log("抛出前等待");
         isCanStartConTimes = true;
         // Int range gives waits of 2 to 5 seconds.
-        int t = Random.Range(2, 6);
-        waitThrowTimes = t;
+        waitThrowTimes = Random.Range(2, 6);
         Debug.Log("等待时间" + waitThrowTimes);
-        yield return new WaitForSeconds(t);
+        yield return new WaitForSeconds(waitThrowTimes);
         Debug.Log("抛出前准备");
         Thorw();
     }

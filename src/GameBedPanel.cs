@@ -27,7 +27,7 @@ public class GameBedPanel : MonoBehaviour
             {
                 Debug.Log("展示插屏广告");
                 AdsManager.instance.CommonInsertAdsShow();
-                AdsManager.instance.isCanShowInsert_2 = false; ;
+                AdsManager.instance.isCanShowInsert_2 = false;
 
                 StartCoroutine("ResetTimeGG2");
             }

@@ -238,7 +238,7 @@ public class GoManager : MonoBehaviour
         List<int> mayPointIndex = new List<int>();
 
         //  玩家名字
-        usedNames.Add((AllManager.playerName).ToString());
+        usedNames.Add(AllManager.playerName);
 
         for (int i = 0; i < enemyCount; i++)
         {
@@ -328,7 +328,7 @@ public class GoManager : MonoBehaviour
     public void TakeCountSort()
     {
         // Player's 1-based rank after sorting.
-        int a = 0;   //玩家排名
+        int playerRank = 0;   //玩家排名
         // 先进行一次排序
         for (int i = 0; i < playerList.Count - 1; i++)
         {
@@ -367,18 +367,18 @@ public class GoManager : MonoBehaviour
             }
         }
 
-        a  = 0;
         for (int i = 0; i < playerList.Count; i++)
         {
-            // Locates the player after sorting; e.g. the player third from the top gives a = 3.
+            // Locates the player after sorting; e.g. the player third from the top gives
+            // playerRank = 3.
             if (playerList[i].GetComponent<Player_Control>() != null)
             {
-                a = i + 1;
+                playerRank = i + 1;
             }
         }
 
         // 然后更新Rank面板
-        RankPanel._instance.UpdateRankPanel(playerList, a);
+        RankPanel._instance.UpdateRankPanel(playerList, playerRank);
     }
 
     //  创建角色特效

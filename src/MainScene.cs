@@ -113,14 +113,14 @@ public class MainScene : MonoBehaviour
     IEnumerator ResetTimeGG1()
     {
         // That is 80 seconds of scaled time, so Time.timeScale stretches or shrinks it.
-        yield return new WaitForSeconds(1 * 80f);
+        yield return new WaitForSeconds(80f);
         AdsManager.instance.isCanShowInsert_1 = true;
     }
 
     //30s填充一次
     IEnumerator ResetTimeGG2()
     {
-        yield return new WaitForSeconds(1 * 30f);
+        yield return new WaitForSeconds(30f);
         AdsManager.instance.isCanShowInsert_2 = true;
     }
 

@@ -91,7 +91,7 @@ public class Pedestrian_Control : MonoBehaviour
             characterType = CharacterType.PLAYER;
             Transform playerTransform = GameObject.Find("Waimai").transform;
             moveSpeed = 0;
-            lead_Transform = playerTransform.transform;
+            lead_Transform = playerTransform;
             // Child 0 of the player object must hold the SkinnedMeshRenderer whose material the
             // follower copies.
             character.GetComponent<SkinnedMeshRenderer>().material = playerTransform.GetChild(0).GetComponent<SkinnedMeshRenderer>().material;
@@ -167,9 +167,8 @@ public class Pedestrian_Control : MonoBehaviour
                                     else if (o.transform.GetComponent<Pedestrian_Control>().lead_Transform.GetComponent<EnemyAI_Control>().takeCount > this.lead_Transform.GetComponent<Player_Control>().takeCount)
                                     {
 
-                                        Pedestrian_Control pc = transform.GetComponent<Pedestrian_Control>();
-                                        Pedestrian_Control pcep = o.transform.GetComponent<Pedestrian_Control>();
-                                        pc.SetFollow(pc, pcep.pedestrianMaterial, pcep.characterType, pcep.lead_Transform);
+                                        Pedestrian_Control pc = o.transform.GetComponent<Pedestrian_Control>();
+                                        SetFollow(this, pc.pedestrianMaterial, pc.characterType, pc.lead_Transform);
                                         GoManager._instance.CerateCharacterEffect(this.transform);
 
 
@@ -193,9 +192,8 @@ public class Pedestrian_Control : MonoBehaviour
                                     //如果击中的对象携带数量大于自己，接受对方的对象
                                     else if (o.transform.GetComponent<Pedestrian_Control>().lead_Transform.GetComponent<Player_Control>().takeCount > this.lead_Transform.GetComponent<EnemyAI_Control>().takeCount)
                                     {
-                                        Pedestrian_Control pc = transform.GetComponent<Pedestrian_Control>();
-                                        Pedestrian_Control pcep = o.transform.GetComponent<Pedestrian_Control>();
-                                        pc.SetFollow(pc, pcep.pedestrianMaterial, pcep.characterType, pcep.lead_Transform);
+                                        Pedestrian_Control pc = o.transform.GetComponent<Pedestrian_Control>();
+                                        SetFollow(this, pc.pedestrianMaterial, pc.characterType, pc.lead_Transform);
                                         GoManager._instance.CerateCharacterEffect(this.transform);
 
                                         if (this.lead_Transform.tag.Equals("Player"))
@@ -218,7 +216,6 @@ public class Pedestrian_Control : MonoBehaviour
                                 {
                                     //被感染者的宿主带人数
                                     Pedestrian_Control pc = o.transform.GetComponent<Pedestrian_Control>();
-                                    Pedestrian_Control pc1 = transform.GetComponent<Pedestrian_Control>();
                                     // The smaller group loses the member. A tie goes to the else
                                     // branch, so this follower switches.
                                     if (pc.lead_Transform.GetComponent<EnemyAI_Control>().takeCount < this.lead_Transform.GetComponent<EnemyAI_Control>().takeCount)
@@ -228,7 +225,7 @@ public class Pedestrian_Control : MonoBehaviour
                                     }
                                     else
                                     {
-                                        pc1.SetFollow(pc1, pc.pedestrianMaterial, pc.characterType, pc.lead_Transform);
+                                        SetFollow(this, pc.pedestrianMaterial, pc.characterType, pc.lead_Transform);
                                         GoManager._instance.CerateCharacterEffect(this.transform);
                                     }
                                 }

@@ -270,8 +270,7 @@ public class Player_Control : MonoBehaviour
                             else if (takeCount <= 1)
                             {
 
-                                Player_Control pc1 = transform.GetComponent<Player_Control>();
-                                SetFollow(pc1, enemyLead.EnemyMaterial, enemyLead.characterType, enemyLead.transform);
+                                SetFollow(this, enemyLead.EnemyMaterial, enemyLead.characterType, enemyLead.transform);
                             }
                         }
                         // Any object with Pedestrian_Control ends here, so the rival-leader check

@@ -48,7 +48,7 @@ public class ResultPanel : MonoBehaviour
             {
                 Debug.Log("展示插屏广告");
                 AdsManager.instance.CommonInsertAdsShow();
-                AdsManager.instance.isCanShowInsert_2 = false; ;
+                AdsManager.instance.isCanShowInsert_2 = false;
 
                 StartCoroutine("ResetTimeGG2");
             }

@@ -113,16 +113,7 @@ public class SDKManager : MonoBehaviour
     {
         // True once at least adInterval seconds have passed since the last reset; with 60, that is
         // at 60 ticks.
-        bool isShowAd2 = false;
-        if (timerNum >= adInterval)
-        {
-            isShowAd2 = true;
-        }
-        else
-        {
-            isShowAd2 = false;
-        }
-        return isShowAd2;
+        return timerNum >= adInterval;
     }
 
     public void ResetAdShowTimerCall(string str)

@@ -62,8 +62,8 @@ public class StartPanel : MonoBehaviour
             AllManager.playerName = AllManager.enemyNameArray[index];
             GoManager._instance.SaveJson();
         }
-        nameInputFile.text = AllManager.playerName.ToString();
-        nameText.text = AllManager.playerName.ToString();
+        nameInputFile.text = AllManager.playerName;
+        nameText.text = AllManager.playerName;
         playerCs = player.GetComponent<Player_Control>();
         topScoreLabel.text = AllManager.topScore.ToString();
 
@@ -118,7 +118,7 @@ public class StartPanel : MonoBehaviour
         AllManager.selectCapNum = playerCapNum;
         UIManager._instance.timer.SetActive(true);
         UIManager._instance.StartTimer();
-        playerCs.nameLabel.text = AllManager.playerName.ToString();
+        playerCs.nameLabel.text = AllManager.playerName;
         player.GetComponent<Player_Control>().PalyerStart();
         this.gameObject.SetActive(false);
         GoManager._instance.SaveJson();

@@ -151,9 +151,8 @@ public class UIControler : MonoBehaviour
 
         // SkinIndex holds only an unlocked colour, so the player starts with a texture it owns,
         // numbered from man1.
-        int xxx = PlayerPrefs.GetInt("SkinIndex");
-        skinCount = xxx;
-        PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (xxx + 1));
+        skinCount = PlayerPrefs.GetInt("SkinIndex");
+        PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (skinCount + 1));
 
         
     }
