@@ -16,7 +16,7 @@ public class EnemyAI_Control : MonoBehaviour
     public Transform head;//头顶
     [HideInInspector]
     public Transform canvas;//UI层
-    Player_Control playeCs;
+    Player_Control playerCs;
     [HideInInspector]
     public Transform childsStore;//跟随的存储对象
     public Text takeCountLabel;//携带数量UI
@@ -69,7 +69,7 @@ public class EnemyAI_Control : MonoBehaviour
         // enemies from taking the player's skin.
         RandomSkinIndex();
         materialCol = new Color(tempRand01, tempRand02, tempRand03);
-        playeCs = GameObject.Find("Waimai").GetComponent<Player_Control>();  //获取到玩家
+        playerCs = GameObject.Find("Waimai").GetComponent<Player_Control>();  //获取到玩家
         canvas = this.transform.Find("Canvas");
         atr = this.GetComponent<Animator>();
         atr.SetInteger("PedestrianAtr", 1);
@@ -128,11 +128,11 @@ public class EnemyAI_Control : MonoBehaviour
 
         SetEndPositionMove();  //角色朝向跟随
         //朝向摄像机
-        if (playeCs != null)
+        if (playerCs != null)
         {
             // The name and count canvas is turned toward the camera only within 20 units of the
             // player.
-            if (Vector3.Distance(this.transform.position, playeCs.transform.position) < 20)
+            if (Vector3.Distance(this.transform.position, playerCs.transform.position) < 20)
             {
                 canvas.LookAt(Camera_Manager._instance.transform);
             }
