@@ -62,13 +62,13 @@ public class EnemyAI_Control : MonoBehaviour
         playerSkinIndex = PlayerPrefs.GetInt("SkinMaterIndex");
 
         //随机颜色赋值
-        float tempRand01 = Random.Range(0f, 1f);
-        float tempRand02 = Random.Range(0f, 1f);
-        float tempRand03 = Random.Range(0f, 1f);
+        float red = Random.Range(0f, 1f);
+        float green = Random.Range(0f, 1f);
+        float blue = Random.Range(0f, 1f);
         // playerSkinIndex must be read above this call, because RandomSkinIndex uses it to keep
         // enemies from taking the player's skin.
         RandomSkinIndex();
-        materialCol = new Color(tempRand01, tempRand02, tempRand03);
+        materialCol = new Color(red, green, blue);
         playerCs = GameObject.Find("Waimai").GetComponent<Player_Control>();  //获取到玩家
         canvas = this.transform.Find("Canvas");
         atr = this.GetComponent<Animator>();

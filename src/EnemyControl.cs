@@ -100,10 +100,10 @@ public class EnemyControl : MonoBehaviour
         // Hooks PlayRun onto the end of the third clip in the controller, so each finished run
         // re-arms grabbing. The clip asset is shared, so every instance adds its own event.
         AnimationClip run = ani.runtimeAnimatorController.animationClips[2];
-        AnimationEvent eve = new AnimationEvent();
-        eve.functionName = "PlayRun";
-        eve.time = run.length * 1f;
-        run.AddEvent(eve);
+        AnimationEvent playRunEvent = new AnimationEvent();
+        playRunEvent.functionName = "PlayRun";
+        playRunEvent.time = run.length;
+        run.AddEvent(playRunEvent);
         //随机头
         if (headParent.childCount > 0)
         {

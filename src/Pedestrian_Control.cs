@@ -11,7 +11,7 @@ public class Pedestrian_Control : MonoBehaviour
     private float AngleView = 220;//视野角度   *避障方式
     private int randomRotateNum;  //随机旋转达到状态
     private Vector3 central = Vector3.zero;
-    private float randomRotateNum2;  //随机旋转时间
+    private float randomRotateSeconds;  //随机旋转时间
 
     [HideInInspector]
     public Transform lead_Transform;//领导者，跟随对象
@@ -52,7 +52,7 @@ public class Pedestrian_Control : MonoBehaviour
         // passer-by's preferred turn direction.
         randomRotateNum = Random.Range(1, 3);
         // Time in seconds, from 0.8 to 2, of the spin-in-place after all three view sensors fire.
-        randomRotateNum2 = Random.Range(0.8f, 2f);
+        randomRotateSeconds = Random.Range(0.8f, 2f);
     }
 
 
@@ -390,7 +390,7 @@ public class Pedestrian_Control : MonoBehaviour
             isLeft = false;
             isRight = false;
             isCollider = false;
-            Invoke("RandomRotateTime", randomRotateNum2);
+            Invoke("RandomRotateTime", randomRotateSeconds);
 
         }
     }

@@ -24,10 +24,10 @@ public class PlayerControler : MonoBehaviour
         // Uses clip index 4 of the controller, so reordering the clips moves the event. PlayRun
         // fires at the clip's end.
         AnimationClip animPlayRun = animator.runtimeAnimatorController.animationClips[4];
-        AnimationEvent playRunPanel = new AnimationEvent();
-        playRunPanel.functionName = "PlayRun";
-        playRunPanel.time = animPlayRun.length * 1.0f;
-        animPlayRun.AddEvent(playRunPanel);
+        AnimationEvent playRunEvent = new AnimationEvent();
+        playRunEvent.functionName = "PlayRun";
+        playRunEvent.time = animPlayRun.length;
+        animPlayRun.AddEvent(playRunEvent);
     }
 
     public void setAnim()

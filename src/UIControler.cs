@@ -12,7 +12,7 @@ public class UIControler : MonoBehaviour
     public static UIControler instance;
     public Transform enemyPoint;
     public Material[] arr;
-    private int skinCount;
+    private int colorIndex;
     public GameObject sound1;
     public GameObject sound2;
     [HideInInspector]
@@ -61,7 +61,7 @@ public class UIControler : MonoBehaviour
     public GameObject yanwuRight;
     public GameObject yanwuLeft;
 
-    int skinCount2 = 0;
+    int headIndex = 0;
 
     private int inMainSceneTimes = 0;
 
@@ -151,8 +151,8 @@ public class UIControler : MonoBehaviour
 
         // SkinIndex holds only an unlocked colour, so the player starts with a texture it owns,
         // numbered from man1.
-        skinCount = PlayerPrefs.GetInt("SkinIndex");
-        PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (skinCount + 1));
+        colorIndex = PlayerPrefs.GetInt("SkinIndex");
+        PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (colorIndex + 1));
 
         
     }
@@ -269,7 +269,7 @@ public class UIControler : MonoBehaviour
             var playMaterial = PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0];
 
             //判定材质穿戴
-            skinCount += i;
+            colorIndex += i;
             skinCountBtCount++;
             // An interstitial is tried only on every second skin step, whether colour or headwear.
             if (skinCountBtCount % 2 == 0)
@@ -308,19 +308,19 @@ public class UIControler : MonoBehaviour
 
             // Colour indices wrap through 0 to 9: stepping back from 0 gives 9, and stepping past
             // 9 gives 0.
-            if (skinCount < 0)
+            if (colorIndex < 0)
             {
-                skinCount = 9;
+                colorIndex = 9;
             }
 
-            if (skinCount > 9)
+            if (colorIndex > 9)
             {
-                skinCount = 0;
+                colorIndex = 0;
             }
 
             // A 'j' at this index in the unlock string marks the skin as unlocked. A locked colour
             // is only previewed, and the saved index falls back to 0.
-            if (SDKManager._instance.textureUnLockStr[skinCount]!='j')
+            if (SDKManager._instance.textureUnLockStr[colorIndex]!='j')
             {
                 lockImg.SetActive(true);
                 PlayerPrefs.SetInt("SkinIndex", 0);
@@ -328,11 +328,11 @@ public class UIControler : MonoBehaviour
             }
             else {
                 lockImg.SetActive(false);
-                PlayerPrefs.SetInt("SkinIndex", skinCount);
+                PlayerPrefs.SetInt("SkinIndex", colorIndex);
 
             }
 
-            PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (skinCount + 1));
+            PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (colorIndex + 1));
         }
         else if (skinTypeNum == 2)
         {
@@ -371,17 +371,17 @@ public class UIControler : MonoBehaviour
 
             }
             //查看皮肤是否解锁 
-            skinCount2 += i;
+            headIndex += i;
             // Headwear indices wrap through 0 to 12, which loads head_1 to head_13.
-            if (skinCount2 < 0)
+            if (headIndex < 0)
             {
-                skinCount2 = 12;
+                headIndex = 12;
             }
-            if (skinCount2 > 12)
+            if (headIndex > 12)
             {
-                skinCount2 = 0;
+                headIndex = 0;
             }
-            if (SDKManager._instance.skinUnLockStr[skinCount2]!='j')
+            if (SDKManager._instance.skinUnLockStr[headIndex]!='j')
             {
                 lockImg.SetActive(true);
             }
@@ -389,7 +389,7 @@ public class UIControler : MonoBehaviour
                 lockImg.SetActive(false);
             }
 
-            GameObject headprefab = Resources.Load("head/head_" + (skinCount2 + 1)) as GameObject;
+            GameObject headprefab = Resources.Load("head/head_" + (headIndex + 1)) as GameObject;
 
             if (headParent.childCount > 0) {
                 // Destroy takes effect at the end of the frame, so the old child is still counted
@@ -397,7 +397,7 @@ public class UIControler : MonoBehaviour
                 Destroy(headParent.GetChild(0).gameObject);
             }
             // Index 0 means no headwear: the old head is destroyed and nothing new is added.
-            if (skinCount2 > 0) {
+            if (headIndex > 0) {
                 GameObject head = GameObject.Instantiate(headprefab);
                 head.transform.SetParent(headParent);
                 head.transform.localPosition = new Vector3(0, 0.25f, 0);
