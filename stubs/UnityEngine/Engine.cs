@@ -220,8 +220,7 @@ namespace UnityEngine
                 if (next == null) break;
                 if (next.target.destroyed) { invokes.Remove(next); continue; }
                 if (next.repeat > 0) next.due += next.repeat; else invokes.Remove(next);
-                MethodInfo m = FindMethod(next.target.GetType(), next.method);
-                if (m != null) Call(() => m.Invoke(next.target, null));
+                Call(next.target, next.method);
             }
         }
 
